@@ -1,0 +1,35 @@
+using UnityEngine;
+class BuildingMonoLookAtTarget : EntityMonoMilitary {
+	
+	public GameObject Turret;
+	public float TimeBetweenTurretIdles;
+	public float TimeUntilTurretIdle;
+	public bool TurretIdling;
+	public float TurretIdleSpinSpeed;
+
+	public override WeaponProjectile FireWeapon(IEntity target) {
+		TurretIdling = false;
+		TimeUntilTurretIdle = TimeBetweenTurretIdles;
+		Instantiate(LaunchEffectPrefab, LaunchPoint.position, Quaternion.identity);
+		return base.FireWeapon(target);
+	}
+	
+
+	protected void Update () {
+		if(TurretIdling) 
+			Turret.transform.RotateAround(transform.position, Vector3.up, Time.deltaTime * TurretIdleSpinSpeed);
+		else {
+			TimeUntilTurretIdle -= Time.deltaTime;
+			if(TimeUntilTurretIdle <= 0f) 
+				TurretIdling = true;
+		}
+		
+		if((Entity as IMilitaryEntity).Target == null || (Entity as IMilitaryEntity).Target.Mono == null) 
+			return;
+		
+		Vector3 target = (Entity as IMilitaryEntity).Target.Position - Turret.transform.position;
+		target.y = Turret.transform.position.y;
+		Quaternion targetRotation = Quaternion.LookRotation(target);
+		Turret.transform.rotation = Quaternion.Lerp(Turret.transform.rotation, targetRotation, 1f);
+	}
+}

@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class EntityMonoJetOffline : EntityMonoMoveableMilitaryOffline
+{
+    public bool HoveringUp;
+    public float HoveringPoint;
+
+    public ExplosionBase[] SmokeTrails;
+
+    void Start()
+    {
+        HoveringUp = true;
+        HoveringPoint = YOffset + 2f * UnityEngine.Random.value; ;
+    }
+
+
+    void Update()
+    {
+        if (HoveringUp)
+        {
+            transform.position += Vector3.up * Time.deltaTime;
+            if (transform.position.y > HoveringPoint)
+            {
+                HoveringUp = false;
+                HoveringPoint = YOffset - 2f * UnityEngine.Random.value;
+            }
+        }
+        else
+        {
+            transform.position += Vector3.down * Time.deltaTime;
+            if (transform.position.y < HoveringPoint)
+            {
+                HoveringUp = true;
+                HoveringPoint = YOffset + 2f * UnityEngine.Random.value;
+            }
+        }
+
+        if (SmokeTrails[0].EmissionsEnabled && !BehaviourGoToTarget.enabled)
+        {
+            for (int i = 0; i < SmokeTrails.Length; i++)
+            {
+                SmokeTrails[i].EmissionsEnabled = false;
+            }
+
+        }
+        else if (BehaviourGoToTarget.enabled)
+        {
+            for (int i = 0; i < SmokeTrails.Length; i++)
+            {
+                SmokeTrails[i].EmissionsEnabled = true;
+            }
+        }
+
+
+    }
+}

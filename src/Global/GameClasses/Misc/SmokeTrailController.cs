@@ -1,0 +1,7 @@
+using Network.Global;
+using UnityEngine;
+using Network.Static;
+public class SmokeTrailController : ExplosionBase
+{
+
+}

@@ -1,0 +1,11 @@
+public struct EntityTextureKey
+{
+    public EntityIconTypes IconType;
+    public EntityIconColors IconColor;
+
+    public EntityTextureKey(EntityIconTypes iconType, EntityIconColors iconColor)
+    {
+        this.IconType = iconType;
+        this.IconColor = iconColor;
+    }
+}
