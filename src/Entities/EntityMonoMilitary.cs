@@ -29,7 +29,7 @@ public class EntityMonoMilitary : EntityMono, IEntityMonoMilitary
     /// <param name="rightClickedEntity">Entity to attack</param>
     public override void Attack(IEntity rightClickedEntity)
     {
-        if (Entity.Owner.ID == World.MeInfo.ID && World.MeInfo.ID != rightClickedEntity.Owner.ID && Entity.Owner.Stances[rightClickedEntity.Owner.ID] != Relation.Consent)
+        if (Entity.Owner.ID == World.MeInfo.ID && World.MeInfo.ID != rightClickedEntity.Owner.ID && Entity.Owner.Stances[rightClickedEntity.Owner.ID] != StanceType.Alliance)
         {
             GameObject flag = Instantiate(InputHandler.RightClickFlag, rightClickedEntity.Mono.transform.position, Quaternion.identity) as GameObject; //Spawn flag wherever the Terrain was clicked, default use
 

@@ -296,7 +296,7 @@ public class GUIHandler : MonoBehaviour
 	private static void DrawGameUI()
 	{
 		// update all the commodity amounts
-		for (int i = 0; i < InGameToolbar.DisplayCommodities.Length; i++)
+		for (int i = 0; i < InGameToolbar.DisplayCommodities.Count; i++)
 		{
 			InGameToolbar.DisplayCommodities[i].UpdateAmount();
 		}
@@ -852,7 +852,7 @@ public class GUIHandler : MonoBehaviour
 		{
 			color = EntityIconColors.Green;
 		}
-		else if (!World.OfflineMode && World.MeReference.Stances[entity.Owner.ID] == Stances.Toward)
+		else if (!World.OfflineMode && World.MeReference.Stances[entity.Owner.ID] == StanceType.Alliance)
 		{
 			color = EntityIconColors.Yellow;
 		}
@@ -890,12 +890,12 @@ public class GUIHandler : MonoBehaviour
 		bool startGame = false;
 		if (GUILayout.Button("Survive in Camelot"))
 		{
-			World.CurrentMapType = MapType.Camelot;
+			World.CurrentMapType = (int)MapType.Camelot;
 			startGame = true;
 		}
 		if (GUILayout.Button("Survive in Atlantis"))
 		{
-			World.CurrentMapType = MapType.Atlantis;
+			World.CurrentMapType = (int)MapType.Atlantis;
 			startGame = true;
 		}
 

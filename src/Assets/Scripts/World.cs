@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using C5;
 using UnityEngine;
 
 public partial class World : uLink.MonoBehaviour
@@ -646,7 +645,7 @@ public partial class World : uLink.MonoBehaviour
 	[RPC]
 	private void UpdateDisconnectFromLobby(string[] playerData, int[] lobbyIDs, int[] lobbyCapacities, int[] lobbyCurrentPlayers, int[] lobbyMapTypes)
 	{
-		InLobby = true;
+		InLobby = false;
 		WorldView.SetManualViewID(2);
 		GUIHandler.GUIState = GUIStates.GameList;
 		ResetPlayers(playerData);
@@ -1286,8 +1285,8 @@ public partial class World : uLink.MonoBehaviour
         Player playerB = Players[playerBID];
         DisplayGameEvents.AddGE(new GEAllianceDeclared(playerA, playerB));
         GameAudio.PlaySound(GameAudio.MenuOpenOrClose);
-        playerA.Stances[playerBID] = StanceType.Ally;
-        playerB.Stances[playerAID] = StanceType.Ally;
+        playerA.Stances[playerBID] = StanceType.Alliance;
+        playerB.Stances[playerAID] = StanceType.Alliance;
         if (playerA.IsMe || playerB.IsMe)
         {
             if (AllyRequests.ContainsKey(requestID)) AllyRequests.Remove(requestID);

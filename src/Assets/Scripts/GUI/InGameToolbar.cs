@@ -12,6 +12,7 @@ internal static class InGameToolbar {
         if (!ShowingResignWindow) {
             if (GUILayout.Button("Resign", GUILayout.Height(23), GUILayout.Width(175))) ShowingResignWindow = true;
             else if (GUILayout.Button("Help / Settings", GUILayout.Height(23), GUILayout.Width(175))) GUIHandler.LWDisplay = LeftWindowDisplay.HelpInformation;
+            else if (!World.OfflineMode && GUILayout.Button("Information", GUILayout.Height(23), GUILayout.Width(175))) GUIHandler.LWDisplay = LeftWindowDisplay.Information;
             if (World.Mode == WorldModes.Survival) GUILayout.Box("Wave : " + World.WaveNumber, GUILayout.Height(23), GUILayout.Width(185));
         } else {
             GUILayout.Box("Are you sure you want to Resign?");
@@ -26,6 +27,7 @@ internal static class InGameToolbar {
                 ShowingResignWindow = false;
             } else if (GUILayout.Button("No", GUILayout.Height(23), GUILayout.Width(150))) ShowingResignWindow = false;
         }
+        if (DrawingLastReward) foreach (Commodity commodity in LastReward) commodity.DrawLabel();
     }
     public static IEnumerator TickRewardsCycleTimer() {
         while (true) {

@@ -32,7 +32,7 @@ public class Player
 
 
 	internal static Texture2D MembersBadgeTexture;
-	public Player(int id, string name, AccountTypes accountType, int rating, StoreboughtEmblem icon, StoreboughtTitle title)
+	public Player(int id, string name, AccountTypes accountType, int rating = 0, StoreboughtEmblem icon = null, StoreboughtTitle title = null)
 	{
 		Rank = Rank.Ranks[RankTypes.Novice];
 		ID = id;

@@ -1,6 +1,4 @@
-using Network.Global;
 using UnityEngine;
-using Network.Static;
 public class SmokeTrailController : ExplosionBase
 {
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Network.Static;
 public class Store : MonoBehaviour
 {
 	public static Dictionary<ItemTypes,StoreItem> Items;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Network.Global;
 using UnityEngine;
-using Network.Static;
 public class WeaponProjectile : MonoBehaviour
 {
 	public Transform Target;

@@ -80,6 +80,12 @@ internal static class Login
 				GUIHandler.GUIState = GUIStates.MainMenu;
 			}
 
+			if (GUILayout.Button("Upgrade Account"))
+			{
+				LoginState = LoginStates.UpgradingAccount;
+				MessageField = string.Empty;
+			}
+
 			if (!Application.isWebPlayer)
 			{
 				if (GUILayout.Button("Quit", GUILayout.Height(60)))

@@ -1,0 +1,6 @@
+public enum CamState
+{
+	Chillin,
+	Focusing,
+	Traveling
+}

@@ -1,0 +1,5 @@
+public enum PlayerDisplayModes
+{
+    PlayerPrivateMessages,
+    PlayerDiplomacy
+}

@@ -1,0 +1,4 @@
+public interface ISpawnIndicators
+{
+	void SpawnIndicators();
+}

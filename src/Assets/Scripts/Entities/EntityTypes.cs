@@ -1,0 +1,4 @@
+public static class EntityTypes
+{
+    public const int Helicopter = 0;
+}

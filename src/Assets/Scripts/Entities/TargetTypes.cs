@@ -1,0 +1,5 @@
+public enum TargetTypes
+{
+    Ground,
+    Air
+}

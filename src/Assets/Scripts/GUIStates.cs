@@ -1,0 +1,19 @@
+public enum GUIStates
+{
+	MainMenu,
+	Login,
+	RegisterAccount,
+	Disconnected,
+	GameList,
+	Lobby,
+	Game,
+	GameOver,
+	CoinGain,
+	GameHelp,
+	GameOptions,
+	FriendsList,
+	Store,
+	ViewingTop100,
+	ViewingProfile,
+	SurvivalMapSelection
+}

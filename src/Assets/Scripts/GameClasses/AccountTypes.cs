@@ -1,0 +1,7 @@
+public enum AccountTypes
+{
+	Guest,
+	Subscriber,
+	Member,
+	Premium
+}

@@ -1,0 +1,10 @@
+public enum ButtonColors
+{
+	Blue,
+	Green,
+	Yellow,
+	Magenta,
+	Orange,
+	Pink,
+	Black
+}

@@ -1,0 +1,5 @@
+public enum OnlineStatus
+{
+	Offline,
+	Online
+}

@@ -1,0 +1,5 @@
+public enum StanceType
+{
+	War,
+	Alliance
+}

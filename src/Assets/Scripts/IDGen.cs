@@ -1,0 +1,9 @@
+public class IDGen
+{
+	private int lastID;
+
+	public int GetID()
+	{
+		return ++lastID;
+	}
+}

@@ -1,0 +1,12 @@
+public enum LeftWindowDisplay
+{
+	None,
+	ViewingEntity,
+	ViewingNaturalResource,
+	ViewingConstructBuilding,
+	ViewingProduceUnit,
+	Event,
+	Market,
+	Information,
+	HelpInformation
+}

@@ -1,0 +1,5 @@
+public enum MapType
+{
+	Atlantis,
+	Camelot
+}

@@ -1,0 +1,5 @@
+public enum LoginStates
+{
+	LoggingIn,
+	UpgradingAccount
+}

@@ -1,0 +1,6 @@
+public enum WorldModes
+{
+	Normal,
+	Survival,
+	Tutorial
+}

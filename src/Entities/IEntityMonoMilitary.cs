@@ -1,0 +1,4 @@
+public interface IEntityMonoMilitary
+{
+    WeaponProjectile FireWeapon(IEntity target);
+}

@@ -1,0 +1,10 @@
+public enum MarketDisplay
+{
+    OtherSales,
+    MySales,
+    MakeOfferParameters,
+    MakeSale,
+    OffersForMySale,
+    OffersForOtherSale,
+    AllOutgoingOffers
+}

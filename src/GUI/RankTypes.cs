@@ -1,0 +1,6 @@
+public enum RankTypes
+{
+    Novice,
+    Master,
+    GrandMaster
+}

@@ -1,0 +1,4 @@
+public enum ResourceTypes
+{
+    GoldDeposit
+}

@@ -1,0 +1,4 @@
+public static class CommodityTypes
+{
+	public const int Money = 0;
+}

@@ -1,0 +1,4 @@
+public interface IUsable
+{
+	void UseItem(Player target);
+}

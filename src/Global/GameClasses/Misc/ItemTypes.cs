@@ -1,0 +1,18 @@
+public enum ItemTypes : byte
+{
+	DefaultTitle,
+	DefaultEmblem,
+	EmblemTwoYellowStars,
+	EmblemThreeYellowStars,
+	EmblemOneRedStar,
+	TitleApprentice,
+	TitleMercenary,
+	TitleMaster,
+	TitleGrandMaster,
+	BadgeSpoon,
+	BadgeCheese,
+	BadgeBanana,
+	BadgeSword,
+	BadgeShield,
+	BadgeFire
+}

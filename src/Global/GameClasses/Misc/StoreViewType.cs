@@ -1,0 +1,7 @@
+public enum StoreViewType
+{
+	ViewingStore,
+	ViewingPurchasedItems,
+	ViewingItemPurchased,
+	ViewingItemUsed
+}

@@ -1,0 +1,5 @@
+public enum ChatModes
+{
+    Public,
+    Private
+}

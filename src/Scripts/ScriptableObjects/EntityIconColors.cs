@@ -1,0 +1,6 @@
+public enum EntityIconColors
+{
+    Red,
+    Green,
+    Yellow
+}

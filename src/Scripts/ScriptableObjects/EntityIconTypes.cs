@@ -1,0 +1,7 @@
+public enum EntityIconTypes
+{
+    AirUnit,
+    GroundUnit,
+    Building,
+    MilitaryBuilding
+}
