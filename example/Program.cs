@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public static class Program
@@ -13,6 +14,8 @@ public static class Program
 
 	public static void Main()
 	{
+		// Where the stand-in server answers (localhost by default); any other address the game connects to fails.
+		uLink.Server.Address = Environment.GetEnvironmentVariable("SERVER_ADDRESS") ?? uLink.Server.Address;
 		Scene.Load();
 		Engine.Frame();
 		Engine.Frame();
@@ -20,7 +23,7 @@ public static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			line = line.Trim();
+			line = line.TrimStart(); // a button's text may end in a space
 			if (line.Length == 0) continue;
 			if (line == "quit") break;
 			Console.WriteLine("> " + line);
@@ -37,7 +40,7 @@ public static class Program
 		var words = rest.Split(new[] { ' ' }, 2);
 		switch (parts[0])
 		{
-			case "click": Engine.Click(rest); break;
+			case "click": var nth = Regex.Match(rest, @"^(.*) #(\d+)$"); if (nth.Success) Engine.Click(nth.Groups[1].Value, int.Parse(nth.Groups[2].Value)); else Engine.Click(rest); break;
 			case "type": Engine.Type(int.Parse(words[0]), words.Length > 1 ? Unescape(words[1]) : ""); break;
 			case "slide": Engine.Slide(int.Parse(words[0]), float.Parse(words[1], CultureInfo.InvariantCulture)); break;
 			case "press": Engine.Press(Key(rest)); break;
@@ -46,7 +49,7 @@ public static class Program
 			case "wait": Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
 			case "server": Send(words[0], words.Length > 1 ? Tokens(words[1]) : new List<string>()); break;
 			case "drop": uLink.Server.Drop(); break;
-			default: Console.WriteLine("commands: click <text>, type <n> <text>, slide <n> <value>, press <KeyCode>, key <KeyCode> [char], keys <text>, wait <seconds>, server <rpc> <args...>, drop, quit"); return;
+			default: Console.WriteLine("commands: click <text> [#n], type <n> <text>, slide <n> <value>, press <KeyCode>, key <KeyCode> [char], keys <text>, wait <seconds>, server <rpc> <args...>, drop, quit"); return;
 		}
 		Engine.Frame();
 		Engine.Frame();

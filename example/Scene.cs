@@ -22,9 +22,11 @@ public static class Scene
 		noRot.transform.parent = camera.transform;
 		var listener = new GameObject("Listener");
 		listener.transform.parent = camera.transform;
+		listener.transform.localPosition = Vector3.zero;
 		var controller = camera.AddComponent<CameraController>();
 		controller.noRot = noRot.transform;
 		controller.localListener = listener.transform;
+		controller.ScrollSpeed = 10;
 		return world;
 	}
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
 	public static partial class Engine
 	{
 		static readonly Queue<Event> keyEvents = new();
-		static List<string> clicks = new(), liveClicks = new();
+		static List<(string text, int skip)> clicks = new(), liveClicks = new();
 		static Dictionary<int, string> types = new(), liveTypes = new();
 		static Dictionary<int, float> slides = new(), liveSlides = new();
 		static List<string> drawing = new();
@@ -21,7 +21,8 @@ namespace UnityEngine
 
 		public static void KeyEvent(KeyCode key, char character = '\0') => keyEvents.Enqueue(new Event { type = EventType.KeyDown, keyCode = key, character = character });
 		public static void Keys(string text) { foreach (char c in text) KeyEvent(KeyFor(c), c); }
-		public static void Click(string text) => clicks.Add(text ?? "");
+		// n: the n-th (0-based) button drawn with that text, as Type and Slide count their controls.
+		public static void Click(string text, int n = 0) => clicks.Add((text ?? "", n));
 		public static void Type(int n, string text) => types[n] = text ?? "";
 		public static void Slide(int n, float value) => slides[n] = value;
 
@@ -39,7 +40,7 @@ namespace UnityEngine
 			Event.current = e;
 			drawing = new List<string>();
 			fieldCount = sliderCount = 0;
-			(liveClicks, clicks) = (clicks, new List<string>());
+			(liveClicks, clicks) = (clicks, new List<(string, int)>());
 			(liveTypes, types) = (types, new Dictionary<int, string>());
 			(liveSlides, slides) = (slides, new Dictionary<int, float>());
 			GUI.Reset();
@@ -57,7 +58,10 @@ namespace UnityEngine
 
 		static bool TakeClick(string text)
 		{
-			if (!GUI.enabled || !liveClicks.Remove(text ?? "")) return false;
+			int i = liveClicks.FindIndex(c => c.text == (text ?? ""));
+			if (i >= 0 && liveClicks[i].skip > 0) { liveClicks[i] = (liveClicks[i].text, liveClicks[i].skip - 1); return false; }
+			if (!GUI.enabled || i < 0) return false;
+			liveClicks.RemoveAt(i);
 			GUI.changed = true;
 			return true;
 		}

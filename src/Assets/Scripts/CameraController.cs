@@ -38,11 +38,15 @@ class CameraController : MonoBehaviour {
 		if(Physics.Raycast(ClosestRay, out hit, 500, 1 << LayerMask.NameToLayer("TerrainLayer"))) {
 			localListener.position = hit.point;
 		}
-		if(Input.GetAxis("Mouse ScrollWheel") < 0)
+		if(Input.GetAxis("Mouse ScrollWheel") < 0) {
 			TravelTarget += Vector3.up * ScrollSpeed;
+			State = CamState.Traveling;
+			}
 		
-		if(Input.GetAxis("Mouse ScrollWheel") > 0)
+		if(Input.GetAxis("Mouse ScrollWheel") > 0) {
 			TravelTarget += Vector3.down * ScrollSpeed;
+			State = CamState.Traveling;
+			}
 		Vector3 travelTargTemp = TravelTarget;
 		 
 		if(travelTargTemp.y > CameraMaxY) {

@@ -428,6 +428,7 @@ public class GUIHandler : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.Return) && !GameChatBox.Typing)
 		{
 			GameChatBox.Typing = true;
+			GameChatBox.ChatMode = ChatModes.Public;
 			GameChatBox.ShowChat(5f);
 		}
 

@@ -68,6 +68,7 @@ public partial class World : uLink.MonoBehaviour
 		UnloadMap();
 		GUIHandler.GUIState = GUIStates.Disconnected;
 		Store.PurchasedItems.Clear();
+		FriendsList.Friends.Clear();
 	}
 
 	private void uLink_OnFailedToConnect()
@@ -429,7 +430,7 @@ public partial class World : uLink.MonoBehaviour
 				.Where(t => t.name == "StartingPoint").Select(t => t.position).ToList();
 			UnityEngine.Vector3 spawnXY = spawns[rng.Next(0, spawns.Count - 1)];
 			spawns.Remove(spawnXY);
-			SpawnEntity(Entity.Prototypes[7], MeInfo, new UnityEngine.Vector3(spawnXY.x, 0f, spawnXY.z));
+			((Building)SpawnEntity(Entity.Prototypes[7], MeInfo, new UnityEngine.Vector3(spawnXY.x, 0f, spawnXY.z))).UnderConstruction = false;
 			if (Mode == WorldModes.Tutorial)
 			{
 				SRoutine(GUIHandler.TeachPlayerToPlayThisWonderfulAwesomeGameThatIMade());
@@ -1287,6 +1288,7 @@ public partial class World : uLink.MonoBehaviour
         GameAudio.PlaySound(GameAudio.MenuOpenOrClose);
         playerA.Stances[playerBID] = StanceType.Alliance;
         playerB.Stances[playerAID] = StanceType.Alliance;
+        playerA.PendingAllianceRequest = playerB.PendingAllianceRequest = false;
         if (playerA.IsMe || playerB.IsMe)
         {
             if (AllyRequests.ContainsKey(requestID)) AllyRequests.Remove(requestID);

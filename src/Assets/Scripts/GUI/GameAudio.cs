@@ -83,7 +83,7 @@ class GameAudio : MonoBehaviour
                                             .Where(e => (e.Mono.PlayIdleSound)
                                                         && Vector3.Distance(CameraController.Listener.position, e.Position) < MaxIdleSoundPlayDistance
                                                             && e.Mono.Audio != null && e.Mono.Audio.clip != null)
-                                            .OrderByDescending(e => Vector3.Distance(CameraController.Listener.position, e.Position));
+                                            .OrderBy(e => Vector3.Distance(CameraController.Listener.position, e.Position));
 
         List<IEntity> entitiesToPlay = new List<IEntity>();
 

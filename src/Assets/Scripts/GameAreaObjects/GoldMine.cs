@@ -7,9 +7,9 @@ public class GoldMine : MonoBehaviour {
     public GameObject OwnerFlag;
     public int ID;
     public void ProcessCapturing() {
-        if (Owner == null || World.Entities.Values.Where(e => e.ID == Owner.ID).All(e => Vector3.Distance(e.Position, transform.position) > CaptureDistance))
-            if (World.Entities.Values.Any(e => (Owner == null ? true : e.ID != Owner.ID) && Vector3.Distance(e.Position, transform.position) < CaptureDistance))
-                SetNewOwner(World.Entities.Values.First(e => (Owner == null ? true : e.ID != Owner.ID) && Vector3.Distance(e.Position, transform.position) < CaptureDistance).Owner);
+        if (Owner == null || World.Entities.Values.Where(e => e.Owner.ID == Owner.ID).All(e => Vector3.Distance(e.Position, transform.position) > CaptureDistance))
+            if (World.Entities.Values.Any(e => (Owner == null ? true : e.Owner.ID != Owner.ID) && Vector3.Distance(e.Position, transform.position) < CaptureDistance))
+                SetNewOwner(World.Entities.Values.First(e => (Owner == null ? true : e.Owner.ID != Owner.ID) && Vector3.Distance(e.Position, transform.position) < CaptureDistance).Owner);
     }
     public void GiveOwnerIncome() {
         if (Owner != null && Owner.IsMe)

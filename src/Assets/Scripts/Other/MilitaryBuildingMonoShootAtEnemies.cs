@@ -28,7 +28,7 @@ class BuildingMonoLookAtTarget : EntityMonoMilitary {
 			return;
 		
 		Vector3 target = (Entity as IMilitaryEntity).Target.Position - Turret.transform.position;
-		target.y = Turret.transform.position.y;
+		target.y = 0;
 		Quaternion targetRotation = Quaternion.LookRotation(target);
 		Turret.transform.rotation = Quaternion.Lerp(Turret.transform.rotation, targetRotation, 1f);
 	}

@@ -67,7 +67,7 @@ public class ExplosionBase : MonoBehaviour
             yield return new WaitForSeconds(particle.Delay);
         if (spawnAmount == 0)
             Debug.Log("no particles being emitted");
-        while (spawnAmount > 0 && parent.GetComponent<ExplosionBase>().enabled)
+        while (spawnAmount > 0 && (parent.GetComponent<ExplosionBase>() == null || parent.GetComponent<ExplosionBase>().enabled))
         {
             if (particle.TimeBetweenEmissions > 0)
                 yield return new WaitForSeconds(particle.TimeBetweenEmissions);

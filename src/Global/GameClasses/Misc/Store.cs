@@ -29,6 +29,7 @@ public class Store : MonoBehaviour
 		item.UseItem(target);
 		if (userID == World.MeInfo.ID)
 		{
+			item.UseItem(World.MeInfo);
 			LastItemUsed = Items[(ItemTypes)itemType];
 			StoreView = StoreViewType.ViewingItemUsed;
 		}

@@ -157,6 +157,7 @@ internal static class Login
 				World.MRPC("RegisterAccount", UsernameField, PasswordField, EmailField, 0.21f);
 				World.MRPC("Login", UsernameField, PasswordField, 0.21f);
 				LoginState = LoginStates.LoggingIn;
+				GUIHandler.GUIState = GUIStates.Login;
 				MessageField = "You have registered, attempting to log you in...\nif it does not log in wait a few seconds and click login";
 			}
 		}
