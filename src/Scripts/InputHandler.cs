@@ -530,7 +530,7 @@ class InputHandler
         if (SelectedEntities.Count > 1)
         { 
             //units selected
-            if (SelectedEntities.Count(e => e is IMilitaryEntity) > 1)
+            if (SelectedEntities.Values.Count(e => e is IMilitaryEntity) > 1)
             {
                 //remove non-military and foreign entities
                 foreach (IEntity entity in SelectedEntities.Values.Where(e => !(e is IMilitaryEntity) || !e.IsMine).ToArray())

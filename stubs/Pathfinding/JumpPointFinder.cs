@@ -27,7 +27,7 @@ namespace Pathfinding
         const float Diagonal = 1.41421356f;
 
         // A* over 8-neighbour moves that never cut the corner of an unwalkable cell.
-        // Returns the world points of the path's cells, start first; empty when there is no path.
+        // Returns the world points of the path's turning points, start first; empty when there is no path.
         public static LinkedList<Vector3> FindPath(JumpPointParam param)
         {
             var path = new LinkedList<Vector3>();
@@ -48,7 +48,10 @@ namespace Pathfinding
                 node.isClosed = true;
                 if (node == end)
                 {
-                    for (Node n = end; n != null; n = n.parent) path.AddFirst(ToWorld(n));
+                    // Only where the path turns, as jump point search returns its jump points, not every cell.
+                    for (Node n = end, child = null; n != null; child = n, n = n.parent)
+                        if (child == null || n.parent == null || n.x - n.parent.x != child.x - n.x || n.y - n.parent.y != child.y - n.y)
+                            path.AddFirst(ToWorld(n));
                     return path;
                 }
                 for (int d = 0; d < 8; d++)
