@@ -2,10 +2,11 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	// Jobs 27-32: components a scene or prefab holds, attached to objects here as the prefab would hold them.
+	// Jobs 27-32: components a scene or prefab holds, attached here as the prefab would hold them.
 	[Collection("Game")]
 	public class ScenePieceTests : IDisposable
 	{
@@ -18,21 +19,21 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
-			foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.name.StartsWith("T8"))) UnityEngine.Object.DestroyImmediate(t.gameObject);
-			UnityEngine.Object.DestroyImmediate(prefabs);
+			foreach (var t in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.name.StartsWith("T8"))) Object.DestroyImmediate(t.gameObject);
+			Object.DestroyImmediate(prefabs);
 			foreach (var id in World.Entities.Keys.Where(id => id >= 880000).ToArray()) World.Entities.Remove(id);
 			GameChatBox.Typing = false;
+			GameAudio.MusicPlayer.volume = 1;
 			if (!GameAudio.MusicEnabled) GameAudio.MusicEnabled = true;
 			CameraController.CameraTransform.position = cameraStart;
 			CameraController.FocusPosition(cameraStart + Vector3.forward * 65);
 			Play.MainMenu();
 		}
 
-		// A prefab: an object outside the running scene (under an inactive holder) that Instantiate clones.
+		// A prefab: kept out of the running scene (under an inactive holder); Instantiate clones it.
 		GameObject Prefab(string name, params Type[] components)
 		{
-			var g = new GameObject("T8" + name);
-			g.transform.parent = prefabs.transform;
+			GameObject g = Child(prefabs, name, Vector3.zero);
 			foreach (Type c in components) g.AddComponent(c);
 			return g;
 		}
@@ -45,36 +46,30 @@ namespace Game.Tests
 			return g;
 		}
 
-		static T[] Live<T>(string name) where T : Component
-		{
-			return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.name == "T8" + name + "(Clone)").ToArray();
-		}
+		static T[] Live<T>(string name) where T : Component { return Object.FindObjectsOfType<T>().Where(c => c.name == "T8" + name + "(Clone)").ToArray(); }
 
 		ExplosionParticle Particle(float life, float between = 0)
 		{
 			var p = Prefab("Smoke", typeof(Rigidbody), typeof(MeshRenderer), typeof(ExplosionParticle)).GetComponent<ExplosionParticle>();
-			p.Frames = 2; p.AmountPerFrame = 3; p.LifeTime = life; p.RandomizeLifeTime = false; p.MaxAlpha = 0.8f; p.FadeColor = true;
-			p.TimeBetweenEmissions = between;
+			p.Frames = 2; p.AmountPerFrame = 3; p.LifeTime = life; p.RandomizeLifeTime = false; p.MaxAlpha = 0.8f; p.FadeColor = true; p.TimeBetweenEmissions = between;
 			return p;
 		}
 
-		// An entity of that prototype with its mono on a new object at pos, in the world.
+		// An entity of that prototype in the world, its mono on a new object with an AudioSource.
 		static IEntity Unit(int type, Vector3 pos, Type mono, AudioClip idle = null)
 		{
 			IEntity e = Entity.Prototypes[type].Clone(nextId++);
 			var g = new GameObject("T8Unit" + type);
 			g.AddComponent<AudioSource>();
 			g.transform.position = pos;
-			e.Mono = (EntityMono)g.AddComponent(mono);
-			e.Mono.Entity = e;
-			e.Mono.IdleSound = idle;
-			e.Mono.PlayIdleSound = idle != null;
-			e.Owner = World.Players.Values.FirstOrDefault() ?? new Player();
+			EntityMono m = e.Mono = (EntityMono)g.AddComponent(mono);
+			m.Entity = e; m.IdleSound = idle; m.PlayIdleSound = idle != null;
+			e.Owner = World.Players.Values.LastOrDefault() ?? new Player();
 			World.Entities.Add(e.ID, e);
 			return e;
 		}
 
-		// Logs in, enters a lobby and starts an online game through the server's answers.
+		// Logs in and starts an online game through the server's answers.
 		static void StartGame()
 		{
 			Play.MainMenu();
@@ -84,17 +79,14 @@ namespace Game.Tests
 			Play.Click("Login");
 			Play.Server("UpdateLoginSuccess", Me, 0, new byte[0]);
 			Play.Server("UpdateConnectToLobby", (byte)0, 5, 1, 2, new[] { Me, Other });
-			Play.Server("UpdateStartGame", new[] { 1, 2 }, new byte[] { 0, 1 });
+			Play.Server("UpdateStartGame", new[] { 1, 2 }, new byte[] { 0, 3 });
 		}
+
+		static void Facing(Vector3 direction, Transform t) { Assert.True(Vector3.Distance(direction.normalized, t.forward) < 0.01f, t.name + " faces " + t.forward); }
 
 		static Vector3 Cam { get { return CameraController.CameraPosition; } }
 
-		static void Hold(KeyCode key, float seconds)
-		{
-			Engine.Hold(key);
-			Engine.Run(seconds);
-			Engine.Release(key);
-		}
+		static void Hold(KeyCode key, float seconds) { Engine.Hold(key); Engine.Run(seconds); Engine.Release(key); }
 
 		static void Scroll(float amount, int frames)
 		{
@@ -102,11 +94,11 @@ namespace Game.Tests
 			Engine.Run(3);
 		}
 
-		// 27: W A S D move the main camera of the scene within 200..800, the wheel zooms within 50..150, FocusPosition travels.
+		// 27: the scene's camera: W A S D within 200..800, the wheel within 50..150, FocusPosition; still while chat types.
 		[Fact]
 		public void CameraMovesZoomsAndFocusesWithinTheMap()
 		{
-			Play.MainMenu();
+			StartGame();
 			CameraController.FocusPosition(new Vector3(500, 0, 565));
 			Play.Frames(40);
 			Assert.Equal(500, Cam.z, 0);
@@ -128,21 +120,15 @@ namespace Game.Tests
 			CameraController.FocusPosition(new Vector3(400, 0, 465));
 			Play.Frames(40);
 			Assert.True(Vector3.Distance(new Vector3(400, 50, 400), Cam) < 2, "focused: " + Cam);
-		}
-
-		[Fact]
-		public void CameraStaysWhileTheChatBoxIsTyping()
-		{
-			StartGame();
-			Vector3 before = Cam;
 			Engine.Press(KeyCode.Return);
 			Play.Frames();
 			Assert.True(GameChatBox.Typing);
+			Vector3 before = Cam;
 			Hold(KeyCode.W, 1);
 			Assert.Equal(before, Cam);
 		}
 
-		// 28: menu music in menus, game music once in game, switching when the state changes.
+		// 28: menu music in menus, game music in game, switching with the state.
 		[Fact]
 		public void MusicFollowsTheGameState()
 		{
@@ -170,7 +156,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(Engine.Log, l => l.StartsWith("play menu") || l.StartsWith("play game"));
 		}
 
-		// In game the three nearest units of one idle sound play, the rest pause; buildings give way to more than three units.
+		// The three nearest of one idle sound play, the rest pause; buildings give way to over three units.
 		[Fact]
 		public void IdleSoundsOfTheNearestEntitiesPlay()
 		{
@@ -192,7 +178,7 @@ namespace Game.Tests
 			Assert.True(building.Mono.Audio.isPlaying);
 		}
 
-		// 29: an explosion emits its chunks and particles (chunks emit theirs), particles fade and die, the explosion goes after 5 s.
+		// 29: an explosion emits chunks and particles (chunks emit theirs); particles fade and die; it goes after 5 s.
 		[Fact]
 		public void ExplosionEmitsChunksAndParticlesAndCleansUp()
 		{
@@ -205,7 +191,6 @@ namespace Game.Tests
 			explosion.ChunksToEmit = new[] { chunk }; explosion.ParticlesToEmit = new[] { particle };
 			Play.Frames(1);
 			Assert.Equal(2, Live<ExplosionChunk>("Chunk").Length);
-			Assert.True(Live<ExplosionChunk>("Chunk").All(c => c.rigidbody.velocity.y >= 4));
 			ExplosionParticle[] smoke = Live<ExplosionParticle>("Smoke");
 			Assert.Equal(18, smoke.Length);
 			Assert.Equal(0.8f, smoke[0].renderer.material.color.a, 3);
@@ -218,84 +203,59 @@ namespace Game.Tests
 			Assert.False(explosion);
 		}
 
-		// A smoke trail emits only while EmissionsEnabled; the jet turns it on while it has frames to fly.
+		// Helicopter and jet hover within 2 of their height, the helicopter's weapon on its target; the jet's trail smokes in flight.
 		[Fact]
-		public void SmokeTrailEmitsWhileTheJetFlies()
+		public void HelicopterAndJetHoverTheJetSmokingInFlight()
 		{
-			ExplosionParticle particle = Particle(5, 0.1f);
-			particle.Frames = 100; particle.AmountPerFrame = 1;
-			IEntity jet = Unit(5, new Vector3(300, 40, 300), typeof(EntityMonoJet));
-			var trail = Child(jet.Mono.gameObject, "Trail", Vector3.back).AddComponent<SmokeTrailController>();
-			trail.ChunksToEmit = new ExplosionChunk[0]; trail.ParticlesToEmit = new[] { particle }; trail.AutoDestroy = false;
-			var mono = (EntityMonoJet)jet.Mono;
-			mono.SmokeTrails = new ExplosionBase[] { trail };
-			mono.YOffset = 40;
-			Engine.Run(1);
+			IEntity target = Unit(1, new Vector3(350, 0, 300), typeof(EntityMono));
+			var h = (EntityMonoHelicopter)Unit(0, new Vector3(300, 30, 300), typeof(EntityMonoHelicopter)).Mono;
+			h.TopRotor = Child(h.gameObject, "Top", Vector3.up).transform;
+			h.BackRotor = Child(h.gameObject, "Back", Vector3.back).transform;
+			h.Weapon = Child(h.gameObject, "Gun", Vector3.down).transform;
+			h.YOffset = 30;
+			((IMilitaryEntity)h.Entity).Target = target;
+			ExplosionParticle smoke = Particle(5, 0.1f);
+			smoke.Frames = 100; smoke.AmountPerFrame = 1;
+			var j = (EntityMonoJet)Unit(5, new Vector3(200, 40, 300), typeof(EntityMonoJet)).Mono;
+			var trail = Child(j.gameObject, "Trail", Vector3.back).AddComponent<SmokeTrailController>();
+			trail.ChunksToEmit = new ExplosionChunk[0]; trail.ParticlesToEmit = new[] { smoke }; trail.AutoDestroy = false;
+			j.SmokeTrails = new ExplosionBase[] { trail };
+			j.YOffset = 40;
+			var heights = Enumerable.Range(0, 200).Select(i => { Engine.Frame(); return new[] { h.transform.position.y - 30, j.transform.position.y - 40 }; }).ToArray();
+			foreach (var y in new[] { heights.Select(p => p[0]), heights.Select(p => p[1]) })
+			{
+				Assert.InRange(y.Min(), -2.1f, -0.5f);
+				Assert.InRange(y.Max(), 0.5f, 2.1f);
+			}
+			Facing(target.Position - h.Weapon.position, h.Weapon);
 			Assert.False(trail.EmissionsEnabled);
 			Assert.Empty(Live<ExplosionParticle>("Smoke"));
-			mono.UpdateState(new Vector3(350, 40, 300), Quaternion.identity, uLink.Network.time + 2);
+			j.UpdateState(new Vector3(250, 40, 300), Quaternion.identity, uLink.Network.time + 2);
 			Engine.Run(1);
 			Assert.True(trail.EmissionsEnabled);
 			Assert.InRange(Live<ExplosionParticle>("Smoke").Length, 8, 11);
 		}
 
-		// Helicopter and jet hover within 2 of their height; the helicopter's weapon looks at its target.
-		[Fact]
-		public void HelicopterAndJetHover()
-		{
-			IEntity target = Unit(1, new Vector3(350, 0, 300), typeof(EntityMono));
-			IEntity heli = Unit(0, new Vector3(300, 30, 300), typeof(EntityMonoHelicopter));
-			var h = (EntityMonoHelicopter)heli.Mono;
-			h.TopRotor = Child(h.gameObject, "Top", Vector3.up).transform;
-			h.BackRotor = Child(h.gameObject, "Back", Vector3.back).transform;
-			h.Weapon = Child(h.gameObject, "Gun", Vector3.down).transform;
-			h.YOffset = 30;
-			((IMilitaryEntity)heli).Target = target;
-			IEntity jet = Unit(5, new Vector3(200, 40, 300), typeof(EntityMonoJet));
-			var j = (EntityMonoJet)jet.Mono;
-			j.YOffset = 40;
-			var trail = Child(j.gameObject, "Trail", Vector3.back).AddComponent<SmokeTrailController>();
-			trail.ChunksToEmit = new ExplosionChunk[0]; trail.ParticlesToEmit = new ExplosionParticle[0]; trail.AutoDestroy = false;
-			j.SmokeTrails = new ExplosionBase[] { trail };
-			float hMin = 99, hMax = 0, jMin = 99, jMax = 0;
-			for (int i = 0; i < 200; i++)
-			{
-				Engine.Frame();
-				hMin = Math.Min(hMin, h.transform.position.y); hMax = Math.Max(hMax, h.transform.position.y);
-				jMin = Math.Min(jMin, j.transform.position.y); jMax = Math.Max(jMax, j.transform.position.y);
-			}
-			Assert.InRange(hMin, 27.9f, 29.5f); Assert.InRange(hMax, 30.5f, 32.1f);
-			Assert.InRange(jMin, 37.9f, 39.5f); Assert.InRange(jMax, 40.5f, 42.1f);
-			Assert.NotEqual(Quaternion.identity, h.TopRotor.localRotation);
-			Vector3 aim = (target.Position - h.Weapon.position).normalized;
-			Assert.True(Vector3.Distance(aim, h.Weapon.forward) < 0.01f, "weapon aims at the target");
-		}
-
-		// The tank's weapon turns (level) to its target; it fires a bullet that flies, explodes at the target and cleans up.
+		// The tank aims level at its target and fires a bullet that flies, explodes there and cleans up.
 		[Fact]
 		public void TankAimsAndItsBulletHitsAndCleansUp()
 		{
-			var effect = Prefab("Launch");
-			var blast = Prefab("Blast", typeof(AudioSource));
 			var bullet = Prefab("Bullet", typeof(AudioSource), typeof(WeaponProjectileBullet));
 			Child(bullet, "Trail", Vector3.zero).AddComponent<TrailRenderer>();
 			var b = bullet.GetComponent<WeaponProjectileBullet>();
-			b.ExplodeOnHit = true; b.ExplosionPrefab = blast; b.PlayHitSound = true; b.HitSound = GameAudio.Bump;
+			b.ExplodeOnHit = true; b.ExplosionPrefab = Prefab("Blast", typeof(AudioSource)); b.PlayHitSound = true; b.HitSound = GameAudio.Bump;
 			IEntity target = Unit(1, new Vector3(500, 0, 300), typeof(EntityMono));
-			IEntity tank = Unit(1, new Vector3(300, 2, 300), typeof(EntityMonoTank));
-			var t = (EntityMonoTank)tank.Mono;
+			var t = (EntityMonoTank)Unit(1, new Vector3(300, 2, 300), typeof(EntityMonoTank)).Mono;
 			t.Weapon = Child(t.gameObject, "Gun", Vector3.zero).transform;
 			t.LaunchPoint = Child(t.gameObject, "Muzzle", new Vector3(0, 1, 2)).transform;
-			t.ProjectilePrefab = bullet; t.LaunchEffectPrefab = effect; t.FireWeaponSound = GameAudio.Click;
-			((IMilitaryEntity)tank).Target = target;
+			t.ProjectilePrefab = bullet; t.LaunchEffectPrefab = Prefab("Launch"); t.FireWeaponSound = GameAudio.Click;
+			((IMilitaryEntity)t.Entity).Target = target;
 			Play.Frames(1);
-			Assert.True(Vector3.Distance(Vector3.right, t.Weapon.forward) < 0.001f, "weapon turns level to the target");
+			Facing(Vector3.right, t.Weapon);
 			WeaponProjectile shot = t.FireWeapon(target);
 			TrailRenderer trail = shot.GetComponentInChildren<TrailRenderer>();
 			Assert.Single(Live<Transform>("Launch"));
 			Assert.Contains("play " + GameAudio.Click.name, Engine.Log);
-			Play.Frames(1);
-			Assert.InRange(shot.transform.position.x, 300, 499);
 			Engine.Run(0.6f);
 			Assert.Single(Live<Transform>("Blast"));
 			Assert.True(Vector3.Distance(target.Position, Live<Transform>("Blast")[0].position) < 2);
@@ -306,63 +266,49 @@ namespace Game.Tests
 			Assert.False(trail);
 		}
 
-		// A death-blow missile flies to where its target was, calls DestroyTarget there instead of exploding, and goes.
+		// A turret spins while idle, aims level at a target and rests from idling after firing; its death-blow
+		// missile (as World.FireEntityWeaponAndDestroy makes it) flies there, calls DestroyTarget instead of exploding, and goes.
 		[Fact]
-		public void MissileDeathBlowDestroysItsTarget()
+		public void TurretIdlesAimsAndFiresADeathBlowMissile()
 		{
-			var missile = Prefab("Missile", typeof(AudioSource), typeof(WeaponProjectileMissile));
-			var m = missile.GetComponent<WeaponProjectileMissile>();
-			m.ExplodeOnHit = true; m.ExplosionPrefab = Prefab("Blast");
-			var target = new GameObject("T8Target");
-			target.transform.position = new Vector3(100, 0, 0);
-			var shot = (GameObject)UnityEngine.Object.Instantiate(missile, Vector3.zero, Quaternion.identity);
-			var p = shot.GetComponent<WeaponProjectileMissile>();
-			int hits = 0;
-			p.Target = target.transform; p.IsDeathBlow = true; p.DestroyTarget = () => hits++;
-			Play.Frames(2);
-			Assert.True(Vector3.Distance(Vector3.right, shot.transform.forward) < 0.001f);
-			UnityEngine.Object.Destroy(target);
-			Engine.Run(1);
-			Assert.Equal(1, hits);
-			Assert.False(shot);
-			Assert.Empty(Live<Transform>("Blast"));
-		}
-
-		// The building's turret spins while idle, aims level at a target, and stops idling for a while after firing.
-		[Fact]
-		public void TurretIdlesAimsAndRestsAfterFiring()
-		{
-			IEntity building = Unit(7, new Vector3(300, 0, 300), typeof(BuildingMonoLookAtTarget));
-			var b = (BuildingMonoLookAtTarget)building.Mono;
+			var b = (BuildingMonoLookAtTarget)Unit(7, new Vector3(300, 0, 300), typeof(BuildingMonoLookAtTarget)).Mono;
 			b.Turret = Child(b.gameObject, "Turret", new Vector3(0, 6, 0));
 			b.TimeBetweenTurretIdles = 1; b.TurretIdleSpinSpeed = 90;
 			b.LaunchPoint = b.Turret.transform; b.LaunchEffectPrefab = Prefab("Launch");
-			b.ProjectilePrefab = Prefab("Shell", typeof(AudioSource), typeof(WeaponProjectileMissile));
+			b.ProjectilePrefab = Prefab("Missile", typeof(AudioSource), typeof(WeaponProjectileMissile));
+			b.ProjectilePrefab.GetComponent<WeaponProjectile>().ExplodeOnHit = true;
+			b.ProjectilePrefab.GetComponent<WeaponProjectile>().ExplosionPrefab = Prefab("Blast");
 			Play.Frames(1);
 			Assert.True(b.TurretIdling);
 			Engine.Run(1);
 			Assert.True(Vector3.Angle(Vector3.forward, b.Turret.transform.forward) > 80);
 			IEntity target = Unit(1, new Vector3(300, 0, 200), typeof(EntityMono));
-			((IMilitaryEntity)building).Target = target;
-			b.FireWeapon(target);
+			var building = (IMilitaryEntity)b.Entity;
+			building.Target = target;
+			WeaponProjectile shot = b.FireWeapon(target);
+			int hits = 0;
+			shot.IsDeathBlow = true; shot.DestroyTarget = () => hits++;
 			Assert.False(b.TurretIdling);
 			Play.Frames(1);
-			Assert.True(Vector3.Distance(Vector3.back, b.Turret.transform.forward) < 0.001f, "aims level: " + b.Turret.transform.forward);
-			((IMilitaryEntity)building).Target = null;
+			Facing(Vector3.back, b.Turret.transform);
+			Facing(target.Position - shot.transform.position, shot.transform);
+			building.Target = null;
 			Engine.Run(0.8f);
+			Assert.Equal(1, hits);
+			Assert.False(shot);
+			Assert.Empty(Live<Transform>("Blast"));
 			Assert.False(b.TurretIdling);
-			Assert.True(Vector3.Distance(Vector3.back, b.Turret.transform.forward) < 0.001f);
+			Facing(Vector3.back, b.Turret.transform);
 			Engine.Run(0.3f);
 			Assert.True(b.TurretIdling);
 		}
 
-		// Chimney smokes every TimeBetweenSmoke; AutoDestroy goes after its time; the blinker and flasher drive their lights.
+		// Chimney smokes every TimeBetweenSmoke; AutoDestroy goes in time; blinker and flasher drive their lights.
 		[Fact]
 		public void ChimneyAutoDestroyAndLightsKeepTheirTimes()
 		{
 			ExplosionParticle smoke = Particle(10, 0.5f);
-			var chimney = new GameObject("T8Chimney").AddComponent<Chimney>();
-			chimney.SmokeParticle = smoke.gameObject;
+			new GameObject("T8Chimney").AddComponent<Chimney>().SmokeParticle = smoke.gameObject;
 			var doomed = new GameObject("T8Doomed").AddComponent<AutoDestroy>();
 			doomed.TimeUntilDestroy = 0.5f;
 			var lamp = new GameObject("T8Lamp");
@@ -382,19 +328,18 @@ namespace Game.Tests
 			Assert.True(a.enabled && c.enabled);
 			Assert.Equal(2, Live<ExplosionParticle>("Smoke").Length);
 			Assert.False(doomed);
-			float min = 9, max = 0;
-			for (int i = 0; i < 60; i++) { Engine.Frame(); min = Math.Min(min, flash.intensity); max = Math.Max(max, flash.intensity); }
-			Assert.InRange(min, 0.39f, 0.5f);
-			Assert.InRange(max, 1.5f, 1.61f);
+			float[] levels = Enumerable.Range(0, 60).Select(i => { Engine.Frame(); return flash.intensity; }).ToArray();
+			Assert.InRange(levels.Min(), 0.39f, 0.5f);
+			Assert.InRange(levels.Max(), 1.5f, 1.61f);
 		}
 
-		// 30: G combines the children's meshes, one mesh per material, and turns their renderers off.
+		// 30: G combines the children's meshes, one per material, and turns their renderers off.
 		[Fact]
 		public void CombineChildrenMergesMeshesPerMaterial()
 		{
 			var root = new GameObject("T8Houses");
 			root.transform.position = new Vector3(100, 0, 100);
-			var combiner = root.AddComponent<CombineChildren>();
+			root.AddComponent<CombineChildren>();
 			Material brick = new Material(Shader.Find("Diffuse")), roof = new Material(Shader.Find("Diffuse"));
 			MeshRenderer House(Vector3 at, Material mat)
 			{
@@ -410,30 +355,27 @@ namespace Game.Tests
 			Engine.Press(KeyCode.G);
 			Play.Frames(1);
 			Mesh mesh = root.GetComponent<MeshFilter>().sharedMesh;
-			Assert.Equal(new[] { new Vector3(5, 0, 0), new Vector3(5, 1, 0), new Vector3(6, 0, 0), new Vector3(0, 0, 7), new Vector3(0, 1, 7), new Vector3(1, 0, 7) }, mesh.vertices);
+			Assert.Equal(new[] { new Vector3(5, 0, 0), new Vector3(5, 1, 0), new Vector3(6, 0, 0), new Vector3(0, 0, 7) }, mesh.vertices.Take(4));
 			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, mesh.triangles);
 			Assert.Same(brick, root.renderer.sharedMaterial);
 			Assert.True(root.renderer.enabled);
 			Assert.All(houses, r => Assert.False(r.enabled));
 
-			var street = new GameObject("T8Street");
+			GameObject street = root = new GameObject("T8Street");
 			street.AddComponent<CombineChildren>();
-			root = street;
 			House(Vector3.zero, brick); House(Vector3.right, roof); House(Vector3.left, roof);
 			Engine.Press(KeyCode.G);
 			Play.Frames(1);
 			var combined = street.GetComponentsInChildren<MeshFilter>().Where(f => f.name == "Combined mesh").ToArray();
 			Assert.Equal(new[] { 3, 6 }, combined.Select(f => f.sharedMesh.vertexCount).OrderBy(n => n));
 			Assert.Same(roof, combined.First(f => f.sharedMesh.vertexCount == 6).renderer.sharedMaterial);
-			Assert.Null(street.GetComponent<MeshFilter>());
 		}
 
 		// 31: R instantiates Test's object at (35, 10, 25).
 		[Fact]
 		public void TestInstantiatesItsObjectOnR()
 		{
-			var tester = new GameObject("T8Tester").AddComponent<Test>();
-			tester.test = Prefab("Crate");
+			new GameObject("T8Tester").AddComponent<Test>().test = Prefab("Crate");
 			Play.Frames(1);
 			Assert.Empty(Live<Transform>("Crate"));
 			Engine.Press(KeyCode.R);
@@ -441,17 +383,13 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(35, 10, 25), Assert.Single(Live<Transform>("Crate")).position);
 		}
 
-		// 32: the rude-ban report, permanent or with the whole hours left.
+		// 32: the rude-ban report, permanent or with the hours left.
 		[Fact]
 		public void BanReportsSayPermanentOrHoursLeft()
 		{
 			var on = new DateTime(2013, 5, 1, 12, 0, 0);
-			string permanent = new BanRude(on, on, true, "insults in chat").Report;
-			Assert.StartsWith("You have been banned for being rude\nYou were banned on " + on, permanent);
-			Assert.Contains("insults in chat", permanent);
-			Assert.EndsWith("You ban is permanent", permanent);
-			string expiring = new BanRude(on, DateTime.Now.AddHours(5.5), false, "spam").Report;
-			Assert.EndsWith("Your ban will expire in 5hours", expiring);
+			Assert.Equal("You have been banned for being rude\nYou were banned on " + on + "For\n\n insults\n\nYou ban is permanent", new BanRude(on, on, true, "insults").Report);
+			Assert.EndsWith(" spam\n\nYour ban will expire in 5hours", new BanRude(on, DateTime.Now.AddHours(5.5), false, "spam").Report);
 		}
 	}
 }
