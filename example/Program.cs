@@ -84,6 +84,7 @@ public static class Program
 			return array;
 		}
 		if (type.IsEnum) return Enum.Parse(type, token, true);
+		if (type == typeof(Vector3)) { var xyz = (float[])Convert(token, typeof(float[])); return new Vector3(xyz[0], xyz[1], xyz[2]); }
 		return System.Convert.ChangeType(token, type, CultureInfo.InvariantCulture);
 	}
 

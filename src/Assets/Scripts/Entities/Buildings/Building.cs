@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 
 public abstract class Building : ISpawnIndicators, IEntity { 
 	
@@ -73,6 +74,9 @@ public abstract class Building : ISpawnIndicators, IEntity {
 				Mono.CreateDestructionEffect(null);
 				World.Entities.Remove(ID);
 				UnityEngine.Object.Destroy(Mono.gameObject);
+				InputHandler.SelectedEntities.Remove(ID);
+				InputHandler.MainSelectedEntity = InputHandler.SelectedEntities.Values.FirstOrDefault();
+				foreach(var controlGroup in InputHandler.UnitControlGroups.Values) controlGroup.Remove(ID);
 			}
 			else 
 				World.WRPC("ReqSalvageBuilding", ID);
