@@ -11,18 +11,10 @@ namespace Game.Tests
 	{
 		const string Key = "123456789012345678901234";
 
-		// The Login screen, connected, in its login state.
-		static void ToLogin()
-		{
-			Play.MainMenu();
-			Play.Click("Login to Play Online");
-			if (Play.Screen.Contains("Button: Back to login")) Play.Click("Back to login");
-		}
-
 		[Fact]
 		public void LoggingInSendsLoginAndSuccessLeadsToTheGameListWithCoinsAndItems()
 		{
-			ToLogin();
+			Play.ToLogin();
 			Assert.Equal(uLink.NetworkStatus.Connected, uLink.Network.status);
 			Play.Type(0, "play");
 			Play.Type(1, "secret");
@@ -64,7 +56,7 @@ namespace Game.Tests
 		[InlineData(true, "UpdateSuccessfullyUpgraded", "You have successfully upgraded your account")]
 		public void TheServersAnswersShowInTheStatus(bool upgrading, string rpc, string shown)
 		{
-			ToLogin();
+			Play.ToLogin();
 			if (upgrading) Play.Click("Upgrade Account");
 			Play.Server(rpc);
 			string screen = Play.Screen;
@@ -74,7 +66,7 @@ namespace Game.Tests
 		[Fact]
 		public void TooManyAttemptsLocksTheLoginForTenSeconds()
 		{
-			ToLogin();
+			Play.ToLogin();
 			Play.Type(0, "player1");
 			Play.Type(1, "secret12");
 			Play.Server("ErrTooManyAttempts");
@@ -136,7 +128,7 @@ namespace Game.Tests
 		[Fact]
 		public void UpgradeAccountFromTheLoginScreenChecksTheKeyAndSendsTheRequest()
 		{
-			ToLogin();
+			Play.ToLogin();
 			Play.Click("Upgrade Account");
 			Play.Type(0, "player1");
 			Play.Type(1, Key.Substring(1));
@@ -158,7 +150,7 @@ namespace Game.Tests
 			string address = uLink.Server.Address;
 			try
 			{
-				ToLogin();
+				Play.ToLogin();
 				Play.MainMenu();
 				tries.SetValue(null, 3);
 				uLink.Server.Address = "unreachable.example";
@@ -183,7 +175,7 @@ namespace Game.Tests
 		[Fact]
 		public void ADroppedConnectionShowsDisconnectedAndReconnectGoesBackToLogin()
 		{
-			ToLogin();
+			Play.ToLogin();
 			uLink.Server.Drop();
 			Play.Frames();
 			Assert.Contains("Window: Sorry bro", Play.Screen);

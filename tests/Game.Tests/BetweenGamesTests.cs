@@ -14,19 +14,8 @@ namespace Game.Tests
 
 		static void LogIn(int coins = 5000)
 		{
-			Play.MainMenu();
-			Play.Click("Login to Play Online");
-			Play.Type(0, "player1");
-			Play.Type(1, "secret12");
-			Play.Click("Login");
-			Play.Server("UpdateLoginSuccess", Me, coins, new byte[0]);
+			Play.LogIn(Me, coins, true);
 			Play.Server("UpdateGeneralGameInformation", new[] { Me, Bob }, new[] { 3, 4 }, new[] { 2, 4 }, new[] { 1, 0 }, new[] { 0, 1 });
-		}
-
-		static void StartOnlineGame()
-		{
-			Play.Server("UpdateConnectToLobby", (byte)0, 3, 0, 2, new[] { Me, Bob });
-			Play.Server("UpdateStartGame", new[] { 7, 8 }, new byte[] { 0, 2 });
 		}
 
 		static string[] Requests()
@@ -226,7 +215,7 @@ namespace Game.Tests
 			Play.Click("Claim");
 			Assert.Equal(6500, World.Coins);
 			Assert.Contains("Window: Swords In The Wind", Play.Screen);
-			StartOnlineGame();
+			Play.StartOnlineGame(Me, Bob, 2, 3, 0);
 			int gained = World.CoinsGainedThisGame;
 			Play.Server("UpdateCoinGainEntityDestroyed", 44, 200);
 			Assert.Equal(gained + 200, World.CoinsGainedThisGame);
@@ -238,7 +227,7 @@ namespace Game.Tests
 		public void VictoryShowsTheRatingChangeThenTheCoinRewardThenTheGameList()
 		{
 			LogIn();
-			StartOnlineGame();
+			Play.StartOnlineGame(Me, Bob, 2, 3, 0);
 			Play.Server("UpdateVictorious", 1225, 300, new[] { Me, Bob }, new[] { 3 }, new[] { 2 }, new[] { 0 }, new[] { 1 });
 			Assert.Contains("Window: Winner!\nBox: Victory!\nBox: Rating change : +25\nButton: Continue", Play.Screen);
 			Play.Click("Continue");
@@ -252,7 +241,7 @@ namespace Game.Tests
 		public void ResignOnlineAwaitsTheServersDefeatAndOfflineEndsAtTheMainMenu()
 		{
 			LogIn();
-			StartOnlineGame();
+			Play.StartOnlineGame(Me, Bob, 2, 3, 0);
 			Play.Click("Resign");
 			Play.Click("Yes");
 			Assert.Equal(new[] { "ReqResign()" }, Requests());

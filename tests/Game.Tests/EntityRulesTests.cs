@@ -17,11 +17,11 @@ namespace Game.Tests
 				Engine.Run(30.5f);
 				Assert.Equal(21, World.WaveNumber);
 				Assert.Equal(2 * (20 * 2 - 2), Stage.Of(e => e.IsAI).Length); // 38 of each type past wave 20
-				Assert.Equal(30000 + 21 * 30000, Stage.Money);
+				Assert.Equal(30000 + 21 * 30000, Play.Money);
 				Engine.Run(12); // the next 12 s later
 				Assert.Equal(22, World.WaveNumber);
 				Assert.Equal(2 * (38 + 21 * 2 - 2), Stage.Of(e => e.IsAI).Length);
-				Assert.Equal(30000 + 43 * 30000, Stage.Money);
+				Assert.Equal(30000 + 43 * 30000, Play.Money);
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace Game.Tests
 				Engine.Run(2.8f);
 				Assert.False(World.Entities.ContainsKey(a.ID)); // its target kept, and destroyed
 				Assert.Null(defender.Target);
-				Assert.Equal(30000 + 7500 / 5, Stage.Money);
+				Assert.Equal(30000 + 7500 / 5, Play.Money);
 				Assert.Contains("Label: + $1500", Play.Screen);
 
 				Engine.Run(2);

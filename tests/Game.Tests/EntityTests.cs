@@ -18,17 +18,9 @@ namespace Game.Tests
 		readonly StaticGrid grid = World.CurrentPathfindingGrid;
 		public readonly GameObject Map;
 
-		public static GameObject Child(string name, GameObject parent, float x, float z)
-		{
-			var g = new GameObject(name);
-			g.transform.parent = parent.transform;
-			g.transform.position = new Vector3(x, 0, z);
-			return g;
-		}
-
 		static GameObject Prefab<T>() where T : EntityMono
 		{
-			var g = Child(typeof(T).Name, holder, 0, 0);
+			var g = Play.Child(holder, typeof(T).Name, Vector3.zero);
 			g.AddComponent<AudioSource>();
 			g.AddComponent<BoxCollider>();
 			if (typeof(EntityMonoMovableOffline).IsAssignableFrom(typeof(T)))
@@ -38,7 +30,7 @@ namespace Game.Tests
 				g.AddComponent<SteerForSeparation>();
 			}
 			var mono = g.AddComponent<T>();
-			var missile = Child("Missile", holder, 0, 0);
+			var missile = Play.Child(holder, "Missile", Vector3.zero);
 			missile.AddComponent<WeaponProjectileMissile>();
 			if (mono is EntityMonoMilitary m) { m.LaunchPoint = g.transform; m.ProjectilePrefab = missile; m.PlayFireWeaponSound = false; }
 			if (mono is EntityMonoMoveableMilitaryOffline o) { o.LaunchPoint = g.transform; o.ProjectilePrefab = missile; o.PlayFireWeaponSound = false; }
@@ -60,14 +52,14 @@ namespace Game.Tests
 				building = Prefab<EntityMonoMilitary>();
 				onlineUnit = Prefab<EntityMonoMovableMilitary>();
 				onlineBuilding = Prefab<EntityMonoMilitary>();
-				smoke = Child("Smoke", holder, 0, 0);
+				smoke = Play.Child(holder, "Smoke", Vector3.zero);
 				smoke.AddComponent<AutoDestroy>();
 			}
 			Entity.EntityMonoOfflinePrefabs = Enumerable.Range(0, 11).ToDictionary(i => i, i => i < 7 ? unit : building);
 			Entity.EntityMonoPrefabs = Enumerable.Range(0, 11).ToDictionary(i => i, i => i < 7 ? onlineUnit : onlineBuilding);
 			Entity.ConstructionSFX = smoke;
 			Map = new GameObject("Camelot");
-			for (int i = 0; i < startingPoints.Length; i += 2) Child("StartingPoint", Map, startingPoints[i], startingPoints[i + 1]);
+			for (int i = 0; i < startingPoints.Length; i += 2) Play.Child(Map, "StartingPoint", new Vector3(startingPoints[i], 0, startingPoints[i + 1]));
 			World.BackGround = World.LoadedTerrains[MapType.Camelot] = Map;
 		}
 
@@ -93,8 +85,6 @@ namespace Game.Tests
 			GUIHandler.DisplayingNewWave = false;
 			Play.MainMenu();
 		}
-
-		public static int Money { get { return World.MySavings.FindCommodity(CommodityTypes.Money).Amount; } }
 
 		public static IEntity[] Of(Func<IEntity, bool> which) { return World.Entities.Values.Where(which).ToArray(); }
 
@@ -127,12 +117,9 @@ namespace Game.Tests
 		// Online: logged in as player 7 "me", a game on this map with player 8 "foe" (colours blue and yellow).
 		public void StartOnline()
 		{
-			string me = "7\nme\n1000\n1\n0\n1", foe = "8\nfoe\n1000\n1\n0\n1";
-			Play.Click("Login to Play Online");
-			Play.Server("UpdateLoginSuccess", me, 0, new byte[0]);
-			Play.Server("UpdateConnectToLobby", (byte)0, 5, 1, 2, new[] { me, foe });
-			Play.Server("LoadMap");
-			Play.Server("UpdateStartGame", new[] { 7, 8 }, new byte[] { 0, 2 });
+			string me = "7\nme\n1000\n1\n0\n1";
+			Play.LogIn(me);
+			Play.StartOnlineGame(me, "8\nfoe\n1000\n1\n0\n1", 2, loadMap: true);
 		}
 
 		public static IEntity Spawn(int type, Player owner, float x, float z)
@@ -163,7 +150,7 @@ namespace Game.Tests
 			{
 				Stage.Survival();
 				Assert.Contains("Box: Wave : 0", Play.Screen);
-				Assert.Equal(30000, Stage.Money);
+				Assert.Equal(30000, Play.Money);
 				var defender = Assert.IsType<GroundDefender>(World.Entities.Values.Single());
 				Assert.True(defender.IsMine && defender.AttackingEnabled); // built at the first starting point, ready to fire
 				Assert.Equal(new Vector3(400, 0, 400), defender.Position);
@@ -173,7 +160,7 @@ namespace Game.Tests
 				var wave = Stage.Of(e => e.IsAI);
 				Assert.Equal(new[] { TargetTypes.Air, TargetTypes.Ground }, wave.Select(e => e.TargetType));
 				Assert.All(wave, e => Assert.True(Vector3.Distance(World.NormalizeY(e.Position), new Vector3(430, 0, 400)) < 10));
-				Assert.Equal(60000, Stage.Money);
+				Assert.Equal(60000, Play.Money);
 
 				for (int s = 0; s < 600 && World.InGame; s++) Engine.Run(1); // waves come every 12 s until the base falls
 				Assert.Contains("Window: Loser!\nBox: Defeat", Play.Screen);
@@ -203,7 +190,7 @@ namespace Game.Tests
 					World.PendingReinforcements.Add(new PendingReinforcement(25, InputHandler.SelectedEntityToProduce, new Vector3(420, 0, 420 + 10 * i), World.MeReference));
 				}
 				Stage.Press(KeyCode.F);
-				Assert.Equal(30000, Stage.Money); // the tutorial gives the money for the defence
+				Assert.Equal(30000, Play.Money); // the tutorial gives the money for the defence
 				Assert.Contains("'Super Air Defender'", GUIHandler.TutorialContent);
 				Stage.Press(KeyCode.E);
 				var defence = (Building)World.SpawnEntity(InputHandler.SelectedBuildingToConstruct, World.MeReference, new Vector3(380, 0, 380)); // as the click builds it
@@ -262,10 +249,10 @@ namespace Game.Tests
 				Assert.Same(defender, InputHandler.MainSelectedEntity);
 				Stage.Press(KeyCode.E); // salvage: half the cost back
 				Assert.False(World.Entities.ContainsKey(defender.ID));
-				Assert.Equal(4000 / 2, Stage.Money); // all spent on the artillery, and half the Defender's cost back
+				Assert.Equal(4000 / 2, Play.Money); // all spent on the artillery, and half the Defender's cost back
 				Stage.Press(KeyCode.Alpha4);
 				Stage.Press(KeyCode.E); // once only: it left the selection and its group
-				Assert.Equal(4000 / 2, Stage.Money);
+				Assert.Equal(4000 / 2, Play.Money);
 				Assert.Null(InputHandler.MainSelectedEntity);
 			}
 		}
@@ -343,7 +330,7 @@ namespace Game.Tests
 				Engine.Run(1);
 				Assert.True(foe.Mono == null);
 				Assert.Contains("Label: + $1500", Play.Screen);
-				Assert.Equal(30000, Stage.Money); // online the server pays
+				Assert.Equal(30000, Play.Money); // online the server pays
 			}
 		}
 
@@ -352,9 +339,9 @@ namespace Game.Tests
 		{
 			using (var stage = new Stage())
 			{
-				var goldMine = Stage.Child("GoldMine", stage.Map, 500, 500).AddComponent<GoldMine>();
+				var goldMine = Play.Child(stage.Map, "GoldMine", new Vector3(500, 0, 500)).AddComponent<GoldMine>();
 				goldMine.ID = 3;
-				goldMine.OwnerFlag = Stage.Child("Flag", goldMine.gameObject, 500, 500);
+				goldMine.OwnerFlag = Play.Child(goldMine.gameObject, "Flag", Vector3.zero);
 				goldMine.OwnerFlag.AddComponent<MeshRenderer>();
 				stage.StartOnline();
 				Play.Server("UpdateConstructionStarted", 7, 301, 8, new Vector3(450, 0, 450));
@@ -380,7 +367,7 @@ namespace Game.Tests
 				Play.Server("UpdateBuildingConstructed", 8, 302, 7, new Vector3(520, 0, 520));
 				Assert.Contains("Box: foe built a Defender", Play.Screen);
 				Play.Server("UpdateBuildingSalvaged", 301);
-				Assert.Equal(30000 + 15000 / 2, Stage.Money);
+				Assert.Equal(30000 + 15000 / 2, Play.Money);
 				Play.Server("UpdateGoldMineCaptured", 3, 8);
 				Assert.Same(World.Players[8], goldMine.Owner);
 				Assert.Equal(World.Players[8].ToColor, goldMine.OwnerFlag.renderer.material.color);
@@ -396,8 +383,8 @@ namespace Game.Tests
 		{
 			using (var stage = new Stage(400, 400, 590, 310))
 			{
-				var goldMine = Stage.Child("GoldMine", stage.Map, 500, 500).AddComponent<GoldMine>();
-				goldMine.OwnerFlag = Stage.Child("Flag", goldMine.gameObject, 500, 500);
+				var goldMine = Play.Child(stage.Map, "GoldMine", new Vector3(500, 0, 500)).AddComponent<GoldMine>();
+				goldMine.OwnerFlag = Play.Child(goldMine.gameObject, "Flag", Vector3.zero);
 				goldMine.OwnerFlag.AddComponent<MeshRenderer>();
 				Stage.Survival();
 				var tank = Stage.Spawn(1, World.MeInfo, 420, 500);
@@ -407,13 +394,13 @@ namespace Game.Tests
 				((IEntityMonoMoveableOffline)tank.Mono).MoveToPoint(new Vector3(495, 0, 500));
 				Engine.Run(9);
 				Assert.Same(World.AI, goldMine.Owner); // not while the AI's jet is there too
-				Assert.Equal(30000, Stage.Money);
+				Assert.Equal(30000, Play.Money);
 				((IEntityMonoMoveableOffline)jet.Mono).MoveToPoint(new Vector3(500, 0, 450));
 				Engine.Run(6);
 				Assert.Same(World.MeInfo, goldMine.Owner);
-				int money = Stage.Money;
+				int money = Play.Money;
 				Engine.Run(3);
-				Assert.Equal(money + 3 * 250, Stage.Money);
+				Assert.Equal(money + 3 * 250, Play.Money);
 			}
 		}
 	}

@@ -13,17 +13,11 @@ namespace Game.Tests
 		// Logs in, joins a lobby with rival, and the server starts the game.
 		static void StartGame()
 		{
-			Play.MainMenu();
-			Play.Click("Login to Play Online");
-			Play.Server("UpdateLoginSuccess", Me, 500, new byte[0]);
-			Play.Server("UpdateConnectToLobby", (byte)0, 5, 1, 2, new[] { Me, Rival });
-			Play.Server("UpdateStartGame", new[] { 1, 2 }, new byte[] { 0, 1 });
+			Play.LogIn(Me, 500);
+			Play.StartOnlineGame(Me, Rival, 1);
 			Engine.Run(3);
 			uLink.Server.Received.Clear();
 		}
-
-		static int Gold { get { return World.MySavings.FindCommodity(1).Amount; } }
-		static int Money { get { return World.MySavings.FindCommodity(0).Amount; } }
 
 		[Fact]
 		public void TheGameStartsAndFundsFollowTheServer()
@@ -45,7 +39,7 @@ namespace Game.Tests
 			Play.Server("UpdateBuildingRewards", new[] { 0, 19000, 1, 13 });
 			Assert.Contains("Box:  3", Engine.Drawn);
 			Assert.DoesNotContain(Engine.Drawn, l => l.Contains("1000"));
-			Assert.Equal(13, Gold);
+			Assert.Equal(13, Play.Gold);
 			Engine.Run(4.5f);
 			Assert.DoesNotContain("Box:  3", Engine.Drawn);
 		}
@@ -64,7 +58,7 @@ namespace Game.Tests
 			Play.Frames();
 			Assert.Equal(new[] { "ReqAddSale(1, 4, \"cheap gold\")" }, Play.Sent("ReqAddSale"));
 			Play.Server("UpdateAddSale", 7, 1, 1, 4, "cheap gold");
-			Assert.Equal(6, Gold);
+			Assert.Equal(6, Play.Gold);
 			Play.Server("UpdateAddSale", 8, 2, 1, 6, "rival gold");
 			Play.Click("rival added a sale for 6 Gold");
 			Play.Click("Make Offer");
@@ -82,23 +76,23 @@ namespace Game.Tests
 			StartGame();
 			Play.Server("UpdateAddSale", 8, 2, 1, 6, "rival gold");
 			Play.Server("UpdateAddOffer", 8, 3, 1, new[] { 0, 1000 });
-			Assert.Equal(29000, Money);
+			Assert.Equal(29000, Play.Money);
 			Engine.Press(KeyCode.R);
 			Play.Click("Outgoing Offers");
 			Play.Click("Remove");
 			Assert.Equal(new[] { "ReqRetractOffer(8, 3)" }, Play.Sent("ReqRetractOffer"));
 			Play.Server("UpdateRetractOffer", 8, 3);
-			Assert.Equal(30000, Money);
+			Assert.Equal(30000, Play.Money);
 			Play.Server("UpdateAddOffer", 8, 4, 1, new[] { 0, 2000 });
 			Play.Server("UpdateDeclineOffer", 8, 4);
-			Assert.Equal(30000, Money);
+			Assert.Equal(30000, Play.Money);
 			Play.Server("UpdateAddOffer", 8, 5, 1, new[] { 0, 3000 });
 			Play.Server("UpdateAcceptOffer", 8, 5);
-			Assert.Equal(new[] { 27000, 6 }, new[] { Money, Gold });
+			Assert.Equal(new[] { 27000, 6 }, new[] { Play.Money, Play.Gold });
 			Play.Server("UpdateAddSale", 9, 2, 1, 5, "");
 			Play.Server("UpdateAddOffer", 9, 6, 1, new[] { 0, 4000 });
 			Play.Server("UpdateAbortSale", 9);
-			Assert.Equal(27000, Money);
+			Assert.Equal(27000, Play.Money);
 			Assert.Contains("Button: Your offer was declined for rival's sale of 6 Gold", Engine.Drawn);
 
 			// offers for my sale: Decline, then Accept, which pays me
@@ -113,7 +107,7 @@ namespace Game.Tests
 			Play.Click("Accept");
 			Assert.Equal(new[] { "ReqAcceptOffer(10, 8)" }, Play.Sent("ReqAcceptOffer"));
 			Play.Server("UpdateAcceptOffer", 10, 8);
-			Assert.Equal(new[] { 32000, 6 }, new[] { Money, Gold });
+			Assert.Equal(new[] { 32000, 6 }, new[] { Play.Money, Play.Gold });
 		}
 
 		[Fact]
@@ -188,7 +182,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { "ReqSendTribute(2, [0, 500])" }, Play.Sent("ReqSendTribute"));
 			Play.Server("UpdateConfirmTributeSent", 2, new[] { 0, 500 });
 			Play.Server("UpdateRecieveTribute", 2, new[] { 1, 3 });
-			Assert.Equal(new[] { 29500, 3 }, new[] { Money, Gold });
+			Assert.Equal(new[] { 29500, 3 }, new[] { Play.Money, Play.Gold });
 		}
 
 		[Fact]

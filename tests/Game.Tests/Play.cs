@@ -57,6 +57,46 @@ namespace Game.Tests
 			return uLink.Server.Received.Where(m => m.Name == rpc).Select(m => m.ToString()).ToArray();
 		}
 
+		// The Login screen, connected, in its login state.
+		public static void ToLogin()
+		{
+			MainMenu();
+			Click("Login to Play Online");
+			if (Screen.Contains("Button: Back to login")) Click("Back to login");
+		}
+
+		// Logs in as this player with these coins; typed: a name and password typed and Login clicked before the server's answer.
+		public static void LogIn(string player, int coins = 0, bool typed = false)
+		{
+			ToLogin();
+			if (typed)
+			{
+				Type(0, "player1");
+				Type(1, "secret12");
+				Click("Login");
+			}
+			Server("UpdateLoginSuccess", player, coins, new byte[0]);
+		}
+
+		// Logged in as me: joins a lobby with the other player and the server starts the game (my colour 0), loading the map first if asked.
+		public static void StartOnlineGame(string me, string other, byte otherColour, int lobby = 5, int map = 1, bool loadMap = false)
+		{
+			Server("UpdateConnectToLobby", (byte)0, lobby, map, 2, new[] { me, other });
+			if (loadMap) Server("LoadMap");
+			Server("UpdateStartGame", new[] { me, other }.Select(p => int.Parse(p.Split('\n')[0])).ToArray(), new byte[] { 0, otherColour });
+		}
+
+		public static int Money { get { return World.MySavings.FindCommodity(CommodityTypes.Money).Amount; } }
+		public static int Gold { get { return World.MySavings.FindCommodity(1).Amount; } }
+
+		public static GameObject Child(GameObject parent, string name, Vector3 local)
+		{
+			var g = new GameObject(name);
+			g.transform.parent = parent.transform;
+			g.transform.localPosition = local;
+			return g;
+		}
+
 		// Back to the main menu, disconnected, nothing sent: where each test starts.
 		public static void MainMenu()
 		{

@@ -33,16 +33,8 @@ namespace Game.Tests
 		// A prefab: kept out of the running scene (under an inactive holder); Instantiate clones it.
 		GameObject Prefab(string name, params Type[] components)
 		{
-			GameObject g = Child(prefabs, name, Vector3.zero);
+			GameObject g = Play.Child(prefabs, "T8" + name, Vector3.zero);
 			foreach (Type c in components) g.AddComponent(c);
-			return g;
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 local)
-		{
-			var g = new GameObject("T8" + name);
-			g.transform.parent = parent.transform;
-			g.transform.localPosition = local;
 			return g;
 		}
 
@@ -72,14 +64,8 @@ namespace Game.Tests
 		// Logs in and starts an online game through the server's answers.
 		static void StartGame()
 		{
-			Play.MainMenu();
-			Play.Click("Login to Play Online");
-			Play.Type(0, "player1");
-			Play.Type(1, "secret12");
-			Play.Click("Login");
-			Play.Server("UpdateLoginSuccess", Me, 0, new byte[0]);
-			Play.Server("UpdateConnectToLobby", (byte)0, 5, 1, 2, new[] { Me, Other });
-			Play.Server("UpdateStartGame", new[] { 1, 2 }, new byte[] { 0, 3 });
+			Play.LogIn(Me, 0, true);
+			Play.StartOnlineGame(Me, Other, 3);
 		}
 
 		static void Facing(Vector3 direction, Transform t) { Assert.True(Vector3.Distance(direction.normalized, t.forward) < 0.01f, t.name + " faces " + t.forward); }
@@ -209,15 +195,15 @@ namespace Game.Tests
 		{
 			IEntity target = Unit(1, new Vector3(350, 0, 300), typeof(EntityMono));
 			var h = (EntityMonoHelicopter)Unit(0, new Vector3(300, 30, 300), typeof(EntityMonoHelicopter)).Mono;
-			h.TopRotor = Child(h.gameObject, "Top", Vector3.up).transform;
-			h.BackRotor = Child(h.gameObject, "Back", Vector3.back).transform;
-			h.Weapon = Child(h.gameObject, "Gun", Vector3.down).transform;
+			h.TopRotor = Play.Child(h.gameObject, "T8Top", Vector3.up).transform;
+			h.BackRotor = Play.Child(h.gameObject, "T8Back", Vector3.back).transform;
+			h.Weapon = Play.Child(h.gameObject, "T8Gun", Vector3.down).transform;
 			h.YOffset = 30;
 			((IMilitaryEntity)h.Entity).Target = target;
 			ExplosionParticle smoke = Particle(5, 0.1f);
 			smoke.Frames = 100; smoke.AmountPerFrame = 1;
 			var j = (EntityMonoJet)Unit(5, new Vector3(200, 40, 300), typeof(EntityMonoJet)).Mono;
-			var trail = Child(j.gameObject, "Trail", Vector3.back).AddComponent<SmokeTrailController>();
+			var trail = Play.Child(j.gameObject, "T8Trail", Vector3.back).AddComponent<SmokeTrailController>();
 			trail.ChunksToEmit = new ExplosionChunk[0]; trail.ParticlesToEmit = new[] { smoke }; trail.AutoDestroy = false;
 			j.SmokeTrails = new ExplosionBase[] { trail };
 			j.YOffset = 40;
@@ -241,13 +227,13 @@ namespace Game.Tests
 		public void TankAimsAndItsBulletHitsAndCleansUp()
 		{
 			var bullet = Prefab("Bullet", typeof(AudioSource), typeof(WeaponProjectileBullet));
-			Child(bullet, "Trail", Vector3.zero).AddComponent<TrailRenderer>();
+			Play.Child(bullet, "T8Trail", Vector3.zero).AddComponent<TrailRenderer>();
 			var b = bullet.GetComponent<WeaponProjectileBullet>();
 			b.ExplodeOnHit = true; b.ExplosionPrefab = Prefab("Blast", typeof(AudioSource)); b.PlayHitSound = true; b.HitSound = GameAudio.Bump;
 			IEntity target = Unit(1, new Vector3(500, 0, 300), typeof(EntityMono));
 			var t = (EntityMonoTank)Unit(1, new Vector3(300, 2, 300), typeof(EntityMonoTank)).Mono;
-			t.Weapon = Child(t.gameObject, "Gun", Vector3.zero).transform;
-			t.LaunchPoint = Child(t.gameObject, "Muzzle", new Vector3(0, 1, 2)).transform;
+			t.Weapon = Play.Child(t.gameObject, "T8Gun", Vector3.zero).transform;
+			t.LaunchPoint = Play.Child(t.gameObject, "T8Muzzle", new Vector3(0, 1, 2)).transform;
 			t.ProjectilePrefab = bullet; t.LaunchEffectPrefab = Prefab("Launch"); t.FireWeaponSound = GameAudio.Click;
 			((IMilitaryEntity)t.Entity).Target = target;
 			Play.Frames(1);
@@ -272,7 +258,7 @@ namespace Game.Tests
 		public void TurretIdlesAimsAndFiresADeathBlowMissile()
 		{
 			var b = (BuildingMonoLookAtTarget)Unit(7, new Vector3(300, 0, 300), typeof(BuildingMonoLookAtTarget)).Mono;
-			b.Turret = Child(b.gameObject, "Turret", new Vector3(0, 6, 0));
+			b.Turret = Play.Child(b.gameObject, "T8Turret", new Vector3(0, 6, 0));
 			b.TimeBetweenTurretIdles = 1; b.TurretIdleSpinSpeed = 90;
 			b.LaunchPoint = b.Turret.transform; b.LaunchEffectPrefab = Prefab("Launch");
 			b.ProjectilePrefab = Prefab("Missile", typeof(AudioSource), typeof(WeaponProjectileMissile));
@@ -312,11 +298,11 @@ namespace Game.Tests
 			var doomed = new GameObject("T8Doomed").AddComponent<AutoDestroy>();
 			doomed.TimeUntilDestroy = 0.5f;
 			var lamp = new GameObject("T8Lamp");
-			Light a = Child(lamp, "A", Vector3.up).AddComponent<Light>(), c = Child(lamp, "B", Vector3.down).AddComponent<Light>();
+			Light a = Play.Child(lamp, "T8A", Vector3.up).AddComponent<Light>(), c = Play.Child(lamp, "T8B", Vector3.down).AddComponent<Light>();
 			var blinker = lamp.AddComponent<LightBlinker>();
 			blinker.LightsToBlink = new[] { a, c }; blinker.BlinkTime = 0.2f; blinker.RestTime = 0.3f;
 			var flasher = lamp.AddComponent<LightFlasher>();
-			var flash = Child(lamp, "F", Vector3.zero).AddComponent<Light>();
+			var flash = Play.Child(lamp, "T8F", Vector3.zero).AddComponent<Light>();
 			flasher.Lights = new[] { flash }; flasher.LightMinimumIntensity = 0.5f; flasher.LightMaximumIntensity = 1.5f; flasher.FlashSpeed = 2;
 			Play.Frames(1);
 			Assert.Single(Live<ExplosionParticle>("Smoke"));
@@ -343,7 +329,7 @@ namespace Game.Tests
 			Material brick = new Material(Shader.Find("Diffuse")), roof = new Material(Shader.Find("Diffuse"));
 			MeshRenderer House(Vector3 at, Material mat)
 			{
-				var g = Child(root, "House", at);
+				var g = Play.Child(root, "T8House", at);
 				g.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up, Vector3.right }, triangles = new[] { 0, 1, 2 } };
 				var r = g.AddComponent<MeshRenderer>();
 				r.sharedMaterial = mat;
