@@ -217,13 +217,29 @@ internal static class Market
             MDisplay = MarketDisplay.OtherSales;
         }
         SelectedSale.CommodityForSale.DrawLabel();
+        DrawOfferSliders(OfferTypes, OfferValues);
+        if (GUILayout.Button("Offer", GUILayout.Height(27)))
+        {
+            Commodities offer = TakeOffer(OfferTypes, OfferValues);
+            if (offer == null)
+            {
+                return;
+            }
+            World.WRPC("ReqAddOffer", SelectedSale.SaleID, offer.MakeData());
+            MDisplay = MarketDisplay.OtherSales;
+        }
+    }
+
+    // Draws a slider for each of these commodity types, two a row, up to what I have.
+    internal static void DrawOfferSliders(List<int> types, Dictionary<int, float> values)
+    {
         int i = 0;
         GUILayout.BeginHorizontal();
-        foreach (int commodityType in OfferTypes)
+        foreach (int commodityType in types)
         {
             GUILayout.Box(Commodity.Icons[commodityType], GUILayout.Width(32),GUILayout.Height(32));
-            GUILayout.Box(((int)OfferValues[commodityType]).ToString(), GUILayout.Width(64), GUILayout.Height(32));
-            OfferValues[commodityType] = GUILayout.HorizontalSlider(OfferValues[commodityType], 0, World.MySavings.FindCommodity(commodityType).Amount);
+            GUILayout.Box(((int)values[commodityType]).ToString(), GUILayout.Width(64), GUILayout.Height(32));
+            values[commodityType] = GUILayout.HorizontalSlider(values[commodityType], 0, World.MySavings.FindCommodity(commodityType).Amount);
             i++;
             if (i == 2)
             {
@@ -233,22 +249,23 @@ internal static class Market
             }
         }
         GUILayout.EndHorizontal();
-        if (GUILayout.Button("Offer", GUILayout.Height(27)))
+    }
+
+    // The sliders' values as commodities, the sliders set back to 0; null when they offer nothing.
+    internal static Commodities TakeOffer(List<int> types, Dictionary<int, float> values)
+    {
+        if (values.Values.All((num) => num < 1))
         {
-            if (OfferValues.Values.All((num) => num < 1))
-            {
-                return;
-            }
-            Commodities offer = Commodities.GetZeroValues();
-            foreach (int commodityType in OfferTypes)
-            {
-                offer.FindCommodity(commodityType).Set((int)OfferValues[commodityType]);
-                OfferValues[commodityType] = 0;
-            }
-            offer.RemoveZeroValues();
-            World.WRPC("ReqAddOffer", SelectedSale.SaleID, offer.MakeData());
-            MDisplay = MarketDisplay.OtherSales;
+            return null;
         }
+        Commodities offer = Commodities.GetZeroValues();
+        foreach (int commodityType in types)
+        {
+            offer.FindCommodity(commodityType).Set((int)values[commodityType]);
+            values[commodityType] = 0;
+        }
+        offer.RemoveZeroValues();
+        return offer;
     }
 
     private static void DisplayOffersForMySale()

@@ -126,35 +126,14 @@ static class Diplomacy
 
         GUILayout.Space(10f);
         GUILayout.Box("Tribute");
-        int i = 0;
-        GUILayout.BeginHorizontal();
-        foreach (int commodityType in TributeTypes)
-        {
-            GUILayout.Box(Commodity.Icons[commodityType], GUILayout.Width(32), GUILayout.Height(32));
-            GUILayout.Box(((int)TributeValues[commodityType]).ToString(), GUILayout.Width(64), GUILayout.Height(32));
-            TributeValues[commodityType] = GUILayout.HorizontalSlider(TributeValues[commodityType], 0, World.MySavings.FindCommodity(commodityType).Amount);
-            i++;
-            if (i == 2)
-            {
-                i = 0;
-                GUILayout.EndHorizontal();
-                GUILayout.BeginHorizontal();
-            }
-        }
-        GUILayout.EndHorizontal();
+        Market.DrawOfferSliders(TributeTypes, TributeValues);
         if (GUILayout.Button("Send tribute", GUILayout.Height(27)))
         {
-            if (TributeValues.Values.All((num) => num < 1))
+            Commodities tribute = Market.TakeOffer(TributeTypes, TributeValues);
+            if (tribute == null)
             {
                 return;
             }
-            Commodities tribute = Commodities.GetZeroValues();
-            foreach (int commodityType in TributeTypes)
-            {
-                tribute.FindCommodity(commodityType).Set((int)TributeValues[commodityType]);
-                TributeValues[commodityType] = 0;
-            }
-            tribute.RemoveZeroValues();
             GameAudio.PlaySound(GameAudio.MenuInteraction);
             World.WRPC("ReqSendTribute", selected.ID, tribute.MakeData());
         }
