@@ -1,5 +1,6 @@
-// Part of the stand-in for the Unity engine: physics kept as plain values. There are no colliders in space here:
-// Raycast and Linecast find nothing, OverlapSphere gives none.
+// Part of the stand-in for the Unity engine: rigidbodies kept as plain values; Raycast and Linecast hit the enabled
+// colliders (Box, Sphere, Mesh, by their world bounds) of active scene objects whose layer is in the mask, the nearest first.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,7 +11,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity;
 		public float mass = 1, drag, angularDrag = 0.05f;
-		public bool isKinematic, useGravity = true;
+		public bool useGravity = true;
 		public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
@@ -27,7 +28,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true, isTrigger;
-		public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
 		public Bounds bounds => new Bounds(transform.position, Vector3.Scale(LocalSize, transform.lossyScale));
 		internal virtual Vector3 LocalSize => Vector3.zero;
 	}
@@ -53,31 +53,51 @@ namespace UnityEngine
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider == null ? null : collider.transform;
-		public Rigidbody rigidbody => collider == null ? null : collider.attachedRigidbody;
 	}
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = -5;
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, float distance) => false;
-		public static bool Raycast(Ray ray, float distance, int layerMask) => false;
-		public static bool Raycast(Vector3 origin, Vector3 direction) => false;
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) => false;
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) => false;
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) => new RaycastHit[0];
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) => new RaycastHit[0];
-		public static bool Linecast(Vector3 start, Vector3 end) => false;
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) => false;
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static Collider[] OverlapSphere(Vector3 position, float radius) => new Collider[0];
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) => new Collider[0];
+		const int DefaultRaycastLayers = ~(1 << 2); // all but "Ignore Raycast"
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity);
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) => Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			foreach (GameObject g in Engine.scene)
+			{
+				if (g.destroyed || (layerMask & (1 << g.layer)) == 0 || !g.activeInHierarchy) continue;
+				foreach (Component c in g.components)
+					if (c is Collider collider && collider.enabled && Enter(ray, collider.bounds, out float d, out Vector3 normal) && d <= distance && (hitInfo.collider == null || d < hitInfo.distance))
+						hitInfo = new RaycastHit { point = ray.origin + ray.direction * d, normal = normal, distance = d, collider = collider };
+			}
+			return hitInfo.collider != null;
+		}
+		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) => Raycast(new Ray(start, end - start), out RaycastHit hit, Vector3.Distance(start, end), layerMask);
+
+		// Where the ray enters the box (slab by slab), and the normal of the face it enters by; as in Unity, a ray that starts inside does not hit it.
+		static bool Enter(Ray ray, Bounds box, out float distance, out Vector3 normal)
+		{
+			Vector3 o = ray.origin, dir = ray.direction, min = box.min, max = box.max;
+			float near = float.NegativeInfinity, far = float.PositiveInfinity;
+			int face = -1;
+			normal = Vector3.zero;
+			distance = 0;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Math.Abs(dir[i]) < 1e-9f)
+				{
+					if (o[i] < min[i] || o[i] > max[i]) return false;
+					continue;
+				}
+				float t1 = ((dir[i] > 0 ? min[i] : max[i]) - o[i]) / dir[i], t2 = ((dir[i] > 0 ? max[i] : min[i]) - o[i]) / dir[i];
+				if (t1 > near) { near = t1; face = i; }
+				far = Math.Min(far, t2);
+			}
+			if (face < 0 || near < 0 || near > far) return false;
+			distance = near;
+			normal[face] = -Math.Sign(dir[face]);
+			return true;
+		}
 	}
 
 	// Layer names get fixed numbers: Unity's built-in ones, then the game's in order of first use from 8.
@@ -93,7 +113,6 @@ namespace UnityEngine
 			names.Add(layerName);
 			return names.Count - 1;
 		}
-		public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
 		public static implicit operator int(LayerMask mask) => mask.value;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 	}

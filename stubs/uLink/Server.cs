@@ -32,7 +32,8 @@ namespace uLink
 			}
 		}
 
-		// Calls the [RPC] method of that name on the components of the GameObject holding the NetworkView with that view id.
+		// Calls the [RPC] method of that name on the components of the GameObject holding the NetworkView with that view id;
+		// its time stamp says it was sent a frame before, as a message crossing a network arrives after it was sent.
 		public static void Send(int viewID, string name, params object[] args)
 		{
 			args = args ?? new object[0];
@@ -49,7 +50,7 @@ namespace uLink
 				ParameterInfo[] ps = m.GetParameters();
 				object[] call = args;
 				if (ps.Length == args.Length + 1 && ps[ps.Length - 1].ParameterType == typeof(NetworkMessageInfo))
-					call = args.Concat(new object[] { new NetworkMessageInfo { timestamp = Network.time, networkView = view } }).ToArray();
+					call = args.Concat(new object[] { new NetworkMessageInfo { timestamp = Network.time - UnityEngine.Time.deltaTime, networkView = view } }).ToArray();
 				if (call.Length != ps.Length)
 					throw new ArgumentException(name + " takes " + ps.Length + " arguments, not " + args.Length);
 				object result = Invoke(m, b, call.Select((a, i) => ConvertTo(a, ps[i].ParameterType, name)).ToArray());

@@ -59,6 +59,10 @@ namespace Game.Tests
 			Entity.EntityMonoPrefabs = Enumerable.Range(0, 11).ToDictionary(i => i, i => i < 7 ? onlineUnit : onlineBuilding);
 			Entity.ConstructionSFX = smoke;
 			Map = new GameObject("Camelot");
+			var ground = Play.Child(Map, "Terrain", new Vector3(450, -0.5f, 450)); // its top at y 0
+			ground.tag = "Terrain";
+			ground.layer = LayerMask.NameToLayer("TerrainLayer");
+			ground.AddComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
 			for (int i = 0; i < startingPoints.Length; i += 2) Play.Child(Map, "StartingPoint", new Vector3(startingPoints[i], 0, startingPoints[i + 1]));
 			World.BackGround = World.LoadedTerrains[MapType.Camelot] = Map;
 		}
@@ -105,6 +109,22 @@ namespace Game.Tests
 		{
 			Engine.Press(key);
 			Engine.Run(seconds);
+		}
+
+		// The mouse over this point of the world, and a click of this button there.
+		public static void Click(Vector3 at, KeyCode button = KeyCode.Mouse0)
+		{
+			Engine.MousePosition = Camera.main.WorldToScreenPoint(at);
+			Press(button);
+		}
+
+		// The one message of that name, sent with this type and about this point's x and z.
+		public static void SentAt(string rpc, int type, float x, float z)
+		{
+			object[] args = uLink.Server.Received.Single(m => m.Name == rpc).Args;
+			Assert.Equal(type, args[0]);
+			Assert.InRange((float)args[1], x - 0.1f, x + 0.1f);
+			Assert.InRange((float)args[2], z - 0.1f, z + 0.1f);
 		}
 
 		public static void Group(int number) // Ctrl + digit
@@ -184,17 +204,13 @@ namespace Game.Tests
 				}
 				Stage.Press(KeyCode.C);
 				Stage.Press(KeyCode.X); // the Scout Helicopter
-				for (int i = 0; i < 2; i++) // two clicks on the ground: each pays and queues three (the click needs the terrain's collider)
-				{
-					World.MySavings.SubtractCommodities(InputHandler.SelectedEntityToProduce.ProduceCost);
-					World.PendingReinforcements.Add(new PendingReinforcement(25, InputHandler.SelectedEntityToProduce, new Vector3(420, 0, 420 + 10 * i), World.MeReference));
-				}
+				for (int i = 0; i < 2; i++) Stage.Click(new Vector3(420, 0, 420 + 10 * i)); // each pays and queues three
 				Stage.Press(KeyCode.F);
 				Assert.Equal(30000, Play.Money); // the tutorial gives the money for the defence
 				Assert.Contains("'Super Air Defender'", GUIHandler.TutorialContent);
 				Stage.Press(KeyCode.E);
-				var defence = (Building)World.SpawnEntity(InputHandler.SelectedBuildingToConstruct, World.MeReference, new Vector3(380, 0, 380)); // as the click builds it
-				World.PendingConstruction.Add(new PendingConstruction(defence.Position, defence, World.MeReference));
+				Stage.Click(new Vector3(380, 0, 380));
+				var defence = (Building)Stage.Of(e => e is SuperAirDefender).Single();
 				Stage.Press(KeyCode.Tab, 25);
 				var helicopters = Stage.Of(e => e.EntityType == EntityTypes.Helicopter);
 				Assert.Equal(6, helicopters.Length);
@@ -215,53 +231,78 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ConstructionAndProductionMenusReinforcementsAndSalvage()
+		public void ConstructionAndProductionClicksOnTheGroundReinforcementsAndSalvage()
 		{
 			using (new Stage(400, 400, 590, 590))
 			{
 				Stage.Survival();
+				Engine.Run(2); // the camera goes to my first building
+				var defender = Stage.Of(e => e is Building).Single();
 				Stage.Press(KeyCode.F);
 				Assert.Equal(LeftWindowDisplay.ViewingConstructBuilding, GUIHandler.LWDisplay);
 				Stage.Press(KeyCode.E);
 				Assert.IsType<SuperAirDefender>(InputHandler.SelectedBuildingToConstruct);
+				Stage.Click(new Vector3(400, 0, 480));
+				Assert.Contains("Box: Too far from your buildings", Play.Screen);
+				Stage.Click(new Vector3(400, 0, 440));
+				Assert.DoesNotContain("Too far", Play.Screen);
+				var superAirDefender = (Building)Stage.Of(e => e is SuperAirDefender).Single(); // only the second click builds
+				Assert.True(Vector3.Distance(new Vector3(400, 0, 440), World.NormalizeY(superAirDefender.Position)) < 0.1f);
+				Assert.Equal(15000, Play.Money);
+				Assert.Contains("Box: 1/8", Play.Screen);
+
 				Stage.Press(KeyCode.C);
 				Play.Click("icontank");
 				Assert.Contains("Label: Tiger Tank (Q)", Play.Screen);
 				Stage.Press(KeyCode.G);
 				Assert.Contains("Label: Stealth Fighter (G)", Play.Screen);
 				Assert.Contains("Box: Cant afford unit", Play.Screen);
-				Stage.Press(KeyCode.R);
-				Assert.DoesNotContain("Cant afford", Play.Screen);
-				// the click on the ground pays and queues the reinforcement
-				World.MySavings.SubtractCommodities(InputHandler.SelectedEntityToProduce.ProduceCost);
-				World.PendingReinforcements.Add(new PendingReinforcement(25, InputHandler.SelectedEntityToProduce, new Vector3(450, 0, 450), World.MeReference));
-				Stage.Press(KeyCode.Escape, 24);
-				Assert.Contains("Box: 1/8", Play.Screen);
-				Assert.Single(World.Entities);
-				Engine.Run(1.5f); // three units after 25 s
-				Assert.Contains("Box: 0/8", Play.Screen);
-				Assert.Equal(new[] { "Mobile Artillery", "Mobile Artillery", "Mobile Artillery" }, Stage.Of(e => e.IsMine && !(e is Building)).Select(e => e.Name));
+				Stage.Press(KeyCode.Q);
+				for (int i = 0; i < 3; i++) Stage.Click(new Vector3(440 + 10 * i, 0, 460)); // two are paid and queued
+				Assert.Contains("Box: Cant afford unit", Play.Screen);
+				Assert.Equal(0, Play.Money);
+				Assert.Contains("Box: 3/8", Play.Screen);
+				Stage.Press(KeyCode.F);
+				Stage.Click(new Vector3(430, 0, 420));
+				Assert.Contains("Box: Cant afford building", Play.Screen);
+				Assert.Equal(2, Stage.Of(e => e is Building).Length);
 
-				var defender = Stage.Of(e => e is Building).Single();
+				World.MySavings.AddCommodities(new Money(6 * 7500)); // the wave bonuses, at once
+				Stage.Press(KeyCode.C);
+				for (int i = 0; i < 6; i++) Stage.Click(new Vector3(380 + 10 * i, 0, 480)); // five more, and no more
+				Assert.Contains("Box: 8/8", Play.Screen);
+				Assert.Equal(7500, Play.Money);
+				Stage.Press(KeyCode.Escape, 21);
+				Assert.False(superAirDefender.UnderConstruction); // built in 20 s
+				Assert.Contains("Box: 7/8", Play.Screen);
+				Assert.Equal(2, World.Entities.Count);
+				Engine.Run(5); // three units a reinforcement after 25 s
+				Assert.Contains("Box: 0/8", Play.Screen);
+				Assert.Equal(3 * 7, Stage.Of(e => e.IsMine && e.Name == "Tiger Tank").Length);
+
 				Stage.Drag(defender);
 				Stage.Group(4);
 				Stage.Press(KeyCode.Alpha4);
 				Assert.Same(defender, InputHandler.MainSelectedEntity);
+				int money = Play.Money;
 				Stage.Press(KeyCode.E); // salvage: half the cost back
 				Assert.False(World.Entities.ContainsKey(defender.ID));
-				Assert.Equal(4000 / 2, Play.Money); // all spent on the artillery, and half the Defender's cost back
+				Assert.Equal(money + 4000 / 2, Play.Money);
 				Stage.Press(KeyCode.Alpha4);
 				Stage.Press(KeyCode.E); // once only: it left the selection and its group
-				Assert.Equal(4000 / 2, Play.Money);
+				Assert.Equal(money + 4000 / 2, Play.Money);
 				Assert.Null(InputHandler.MainSelectedEntity);
 			}
 		}
 
 		[Fact]
-		public void SelectionControlGroupsFiltersAndAnAttackThatPursuesAroundAWall()
+		public void SelectionControlGroupsFiltersAMoveAroundAWallAndAnAttackThatPursues()
 		{
-			using (new Stage(400, 400, 590, 590))
+			using (var stage = new Stage(400, 400, 590, 590))
 			{
+				var wall = Play.Child(stage.Map, "Wall", new Vector3(460, 5, 390)); // at x 460, z 300..480
+				wall.tag = "NoMovementZone";
+				wall.AddComponent<BoxCollider>().size = new Vector3(3, 10, 180);
 				Stage.Survival();
 				var tanks = new[] { Stage.Spawn(1, World.MeInfo, 420, 420), Stage.Spawn(1, World.MeInfo, 430, 420) };
 				var helicopter = Stage.Spawn(0, World.MeInfo, 425, 435);
@@ -272,9 +313,7 @@ namespace Game.Tests
 				Stage.Press(KeyCode.Q); // ground units only
 				Assert.Equal(tanks, InputHandler.SelectedEntities.Values);
 				Stage.Group(3);
-				Engine.Hold(KeyCode.LeftShift);
-				Stage.Drag(helicopter);
-				Engine.Release(KeyCode.LeftShift);
+				Stage.Drag(tanks[0], tanks[1], helicopter);
 				Assert.Equal(3, InputHandler.SelectedEntities.Count);
 				Stage.Press(KeyCode.E); // aircraft only
 				Assert.Equal(new[] { helicopter }, InputHandler.SelectedEntities.Values);
@@ -289,13 +328,15 @@ namespace Game.Tests
 				Assert.Equal(tanks, InputHandler.SelectedEntities.Values);
 				Assert.True(Vector3.Distance(World.NormalizeY(CameraController.CameraPosition), tanks[0].Position + new Vector3(0, 0, -65)) < 3);
 
-				World.CurrentPathfindingGrid = new StaticGrid(150, 150);
-				for (int y = 0; y <= 110; y++) World.CurrentPathfindingGrid.SetWalkableAt(90, y, false); // a wall at x 480, z 300..520
-				var enemy = Stage.Spawn(1, World.AI, 560, 420);
-				InputHandler.MainSelectedEntity.Mono.Attack(enemy); // as a right click on it
+				Stage.Click(new Vector3(500, 0, 430), KeyCode.Mouse1); // a right click on the ground behind the wall
 				float farthest = 0;
 				for (int s = 0; s < 30; s++, farthest = Mathf.Max(farthest, tanks[0].Position.z)) Engine.Run(0.5f);
-				Assert.True(farthest > 520); // the first tank's path goes round the wall (the second, with no collider in sight, goes straight)
+				Assert.True(farthest > 480); // the path goes round the wall
+				Assert.True(Vector3.Distance(World.NormalizeY(tanks[0].Position), new Vector3(500, 0, 430)) < 15);
+				var enemy = Stage.Spawn(1, World.AI, 500, 520);
+				Stage.Click(enemy.Position, KeyCode.Mouse1); // a right click on it
+				Engine.Run(10);
+				Assert.True(tanks[0].Position.z > 460); // pursued it into range
 				Assert.False(World.Entities.ContainsKey(enemy.ID));
 			}
 		}
@@ -308,14 +349,17 @@ namespace Game.Tests
 				stage.StartOnline();
 				Assert.Single(Play.Sent("MapLoaded"));
 				var mine = new[] { Stage.Produce(1, 101, 7, 420, 420), Stage.Produce(1, 102, 7, 430, 420), Stage.Produce(0, 103, 7, 425, 435) };
-				var foe = Stage.Produce(1, 201, 8, 520, 420);
+				var foe = Stage.Produce(1, 201, 8, 500, 440);
 				Assert.Same(World.Players[8], foe.Owner);
-				Engine.Run(2);
+				Engine.Run(2); // the camera goes to my first unit
 				Stage.Drag(mine);
+				Stage.Click(new Vector3(450, 0, 480), KeyCode.Mouse1); // a right click on the ground
 				Engine.MousePosition = new Vector3(GUIHandler.MinimapLeft + 50, 50, 0);
-				Stage.Press(KeyCode.Mouse1); // a right click on the minimap
-				Assert.StartsWith("ReqMoveEntities([101, 102, 103], ", Play.Sent("ReqMoveEntities").Single());
-				InputHandler.MainSelectedEntity.Mono.Attack(foe); // as a right click on it
+				Stage.Press(KeyCode.Mouse1, 0.3f); // a right click on the minimap, and not a double click with the next
+				var moves = Play.Sent("ReqMoveEntities");
+				Assert.Matches(@"^ReqMoveEntities\(\[101, 102, 103\], \(450\.0, -?0\.0, 480\.0\)\)$", moves[0]);
+				Assert.Equal("ReqMoveEntities([101, 102, 103], (375.0, 0.0, 370.5))", moves[1]); // the minimap's point
+				Stage.Click(foe.Position, KeyCode.Mouse1); // a right click on the foe's unit
 				Assert.Equal(new[] { "ReqAttackEntity([101, 102, 103], 201)" }, Play.Sent("ReqAttackEntity"));
 
 				var mono = (EntityMonoMovableMilitary)mine[0].Mono;
@@ -323,6 +367,7 @@ namespace Game.Tests
 				Assert.Equal(new Vector3(450, 40, 420), mono.Frames.Single().Position);
 				Engine.Run(1);
 				Assert.Empty(mono.Frames); // played
+				Assert.True(Vector3.Distance(new Vector3(450, mono.YOffset, 420), mono.transform.position) < 0.1f); // on the ground
 
 				Play.Server("UpdateMilitaryEntitiesFireWeaponAndDestroy", new[] { 102 }, new[] { 201 });
 				Assert.False(World.Entities.ContainsKey(201));
@@ -354,6 +399,15 @@ namespace Game.Tests
 				Assert.Contains("Box: 1/8", Play.Screen);
 				Play.Server("UpdateConstructionFinished", 301);
 				Assert.NotNull(building.ConstructionDistanceIndicator);
+				Stage.Press(KeyCode.F);
+				Stage.Press(KeyCode.Z); // the Defender
+				Stage.Click(new Vector3(450, 0, 490));
+				Stage.Press(KeyCode.C);
+				Stage.Press(KeyCode.Q); // the Tiger Tank
+				Stage.Click(new Vector3(470, 0, 480));
+				Stage.SentAt("ReqConstructBuilding", 7, 450, 490); // where the mouse is
+				Stage.SentAt("ReqProduceEntityAtPosition", 1, 470, 480);
+				Stage.Press(KeyCode.Escape);
 				Stage.Drag(building);
 				Stage.Group(5);
 				Stage.Press(KeyCode.Alpha5);
