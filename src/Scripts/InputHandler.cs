@@ -881,7 +881,8 @@ class InputHandler
             {ButtonColors.Pink, Resources.Load("TexturesMaterials/OwnerIconPink") as Texture2D},
             {ButtonColors.Orange, Resources.Load("TexturesMaterials/OwnerIconOrange") as Texture2D},
             {ButtonColors.Blue, Resources.Load("TexturesMaterials/OwnerIconBlue") as Texture2D},
-            {ButtonColors.Yellow, Resources.Load("TexturesMaterials/OwnerIconYellow") as Texture2D}
+            {ButtonColors.Yellow, Resources.Load("TexturesMaterials/OwnerIconYellow") as Texture2D},
+            {ButtonColors.Green, Resources.Load("TexturesMaterials/OwnerIconGreen") as Texture2D}
         };
 
         Entity.Textures = new Dictionary<int, Texture2D>

@@ -36,6 +36,7 @@ namespace UnityEngine
 		internal static void BeginGUI()
 		{
 			Event e = keyEvents.Count > 0 ? keyEvents.Dequeue() : new Event { type = EventType.Repaint };
+			Input.guiKey = e.keyCode; // as in Unity, the key of a KeyDown event is held for Input.GetKey in that frame
 			e.mousePosition = new Vector2(MousePosition.x, Screen.height - MousePosition.y);
 			Event.current = e;
 			drawing = new List<string>();

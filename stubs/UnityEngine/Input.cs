@@ -8,9 +8,10 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), tapped = new HashSet<KeyCode>(),
 			down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		internal static string typed = "";
+		internal static KeyCode guiKey; // the key of this frame's GUI KeyDown event
 
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-		public static bool GetKey(KeyCode key) => held.Contains(key) || tapped.Contains(key);
+		public static bool GetKey(KeyCode key) => held.Contains(key) || tapped.Contains(key) || key == guiKey && key != KeyCode.None;
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
 		public static bool GetKey(string name) => GetKey(KeyFromName(name));
@@ -45,6 +46,7 @@ namespace UnityEngine
 			tapped.Clear();
 			down.Clear();
 			typed = "";
+			guiKey = KeyCode.None;
 		}
 	}
 

@@ -31,8 +31,9 @@ namespace Game.Tests
 			Engine.KeyEvent(KeyCode.Return);
 			Play.Frames();
 			Assert.Empty(Play.Sent("ReqSubmitGlobalChatMessage"));
-			Engine.Keys("hello all");
-			Play.Frames(10);
+			Engine.Keys("hello all!");
+			Engine.KeyEvent(KeyCode.Backspace);
+			Play.Frames(12);
 			Assert.Contains("Box: hello all", Play.Screen);
 			Engine.KeyEvent(KeyCode.Return);
 			Play.Frames();

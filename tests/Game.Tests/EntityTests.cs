@@ -181,6 +181,8 @@ namespace Game.Tests
 				Assert.Equal(new[] { TargetTypes.Air, TargetTypes.Ground }, wave.Select(e => e.TargetType));
 				Assert.All(wave, e => Assert.True(Vector3.Distance(World.NormalizeY(e.Position), new Vector3(430, 0, 400)) < 10));
 				Assert.Equal(60000, Play.Money);
+				Assert.Contains("Box: Production", Play.Screen); // the in-game GUI drawn to its end, the computer's green icons too
+				Assert.DoesNotContain(Engine.Log, line => line.Contains("Exception"));
 
 				for (int s = 0; s < 600 && World.InGame; s++) Engine.Run(1); // waves come every 12 s until the base falls
 				Assert.Contains("Window: Loser!\nBox: Defeat", Play.Screen);
