@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static float deltaTime => Engine.deltaTime;
 		public static float fixedDeltaTime { get { return Engine.fixedDeltaTime; } set { Engine.fixedDeltaTime = value; } }
 		public static int frameCount => Engine.frameCount;
-		public static float realtimeSinceStartup => (float)Engine.time;
 	}
 
 	public static class Screen
@@ -30,13 +29,9 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
 		public static bool isWebPlayer => false;
-		public static bool isEditor => false;
-		public static bool isLoadingLevel => false;
 		// There are no scenes here: loading a level only notes it.
-		public static void LoadLevel(string name) => Engine.Log.Add("load level " + name);
 		public static void LoadLevelAdditive(string name) => Engine.Log.Add("load level " + name);
 		public static void Quit() => Engine.Log.Add("quit");
-		public static void OpenURL(string url) => Engine.Log.Add("open url " + url);
 	}
 
 	public static class Debug
@@ -47,7 +42,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) => Log(message);
 		public static void LogError(object message) => Log(message);
 		public static void LogError(object message, Object context) => Log(message);
-		public static void LogException(Exception exception) => Engine.Report(exception);
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
@@ -97,15 +91,10 @@ namespace UnityEngine
 			File.WriteAllLines(FilePath, Values.Select(p => Escape(p.Key) + "\t" + (p.Value is int ? "int" : p.Value is float ? "float" : "string") + "\t"
 				+ Escape(Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
 		}
-		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
-		public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 
 	// .png gives a Texture2D, .wav an AudioClip, .mat a Material, .prefab a blank model (not in the scene).

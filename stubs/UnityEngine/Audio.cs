@@ -27,10 +27,4 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip) => CanPlay(clip);
 		public void PlayOneShot(AudioClip clip, float volumeScale) => CanPlay(clip);
 	}
-
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1;
-		public static bool pause { get; set; }
-	}
 }

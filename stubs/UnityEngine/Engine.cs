@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static Vector3 MousePosition;
 		public static float Scroll;
 
-		public static void Resize(int width, int height) { Screen.w = width; Screen.h = height; }
 		public static void Press(KeyCode key)
 		{
 			Input.tapped.Add(key); Input.down.Add(key);

@@ -28,10 +28,8 @@ namespace UnityEngine
 		public Event() { }
 		public Event(Event other) { if (other != null) { type = other.type; keyCode = other.keyCode; character = other.character; mousePosition = other.mousePosition; delta = other.delta; button = other.button; clickCount = other.clickCount; modifiers = other.modifiers; } }
 
-		public EventType rawType => type;
 		public bool shift => (modifiers & EventModifiers.Shift) != 0;
 		public bool control => (modifiers & EventModifiers.Control) != 0;
-		public bool alt => (modifiers & EventModifiers.Alt) != 0;
 		public bool command => (modifiers & EventModifiers.Command) != 0;
 		public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
 		public bool isMouse => type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag;

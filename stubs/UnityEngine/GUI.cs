@@ -86,7 +86,6 @@ namespace UnityEngine
 		public static void DragWindow() { }
 		public static void DragWindow(Rect position) { }
 		public static void FocusWindow(int windowID) { }
-		public static void BringWindowToFront(int windowID) { }
 
 		public static void BeginGroup(Rect r) => GUIUtility.groups.Push(GUIUtility.GUIToScreenPoint(r.position));
 		public static void BeginGroup(Rect r, string text) => BeginGroup(r);
@@ -104,15 +103,12 @@ namespace UnityEngine
 
 		public static void SetNextControlName(string name) { }
 		public static void FocusControl(string name) => focusedControl = name ?? "";
-		public static string GetNameOfFocusedControl() => focusedControl;
 	}
 
 	public static class GUIUtility
 	{
 		internal static readonly Stack<Vector2> groups = new();
-		public static int hotControl, keyboardControl;
+		public static int keyboardControl;
 		public static Vector2 GUIToScreenPoint(Vector2 guiPoint) => guiPoint + (groups.Count > 0 ? groups.Peek() : Vector2.zero);
-		public static Vector2 ScreenToGUIPoint(Vector2 screenPoint) => screenPoint - (groups.Count > 0 ? groups.Peek() : Vector2.zero);
-		public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
 	}
 }

@@ -4,9 +4,6 @@ using System;
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
-	public enum TextClipping { Overflow, Clip }
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 
 	public class RectOffset
@@ -14,8 +11,6 @@ namespace UnityEngine
 		public int left, right, top, bottom;
 		public RectOffset() { }
 		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-		public int horizontal => left + right;
-		public int vertical => top + bottom;
 	}
 
 	public class GUIStyleState
@@ -45,15 +40,10 @@ namespace UnityEngine
 	{
 		public string name = "";
 		public GUIStyleState normal = new(), hover = new(), active = new(), focused = new(), onNormal = new(), onHover = new(), onActive = new(), onFocused = new();
-		public RectOffset padding = new(), margin = new(), border = new(), overflow = new();
+		public RectOffset margin = new(), border = new(), overflow = new();
 		public int fontSize;
-		public FontStyle fontStyle;
 		public TextAnchor alignment;
-		public ImagePosition imagePosition;
-		public TextClipping clipping;
-		public bool wordWrap, richText = true, stretchWidth = true, stretchHeight;
-		public float fixedWidth, fixedHeight;
-		public Vector2 contentOffset;
+		public bool richText = true, stretchWidth = true, stretchHeight;
 
 		public GUIStyle() { }
 		public GUIStyle(GUIStyle other)
@@ -73,23 +63,6 @@ namespace UnityEngine
 		public static GUIStyle none => s_None ??= new GUIStyle("none");
 		public static implicit operator GUIStyle(string str) => GUI.skin.GetStyle(str);
 
-		// Plain estimates: 8 px a character, 20 px a line.
-		public Vector2 CalcSize(GUIContent content)
-		{
-			string t = content?.text ?? "";
-			float w = 0;
-			foreach (string line in t.Split('\n')) w = Math.Max(w, 8 * line.Length);
-			if (content?.image != null) w += content.image.width;
-			return new Vector2(fixedWidth > 0 ? fixedWidth : w + padding.horizontal, fixedHeight > 0 ? fixedHeight : 20 * t.Split('\n').Length + padding.vertical);
-		}
-		public float CalcHeight(GUIContent content, float width)
-		{
-			if (fixedHeight > 0) return fixedHeight;
-			int lines = 0;
-			foreach (string line in (content?.text ?? "").Split('\n'))
-				lines += wordWrap && width > 8 ? Math.Max(1, (int)Math.Ceiling(8f * line.Length / width)) : 1;
-			return 20 * lines + padding.vertical;
-		}
 		public override string ToString() => $"GUIStyle '{name}'";
 	}
 

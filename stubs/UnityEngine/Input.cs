@@ -31,8 +31,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-		public static bool anyKey => held.Count > 0 || tapped.Count > 0;
-		public static bool anyKeyDown => down.Count > 0;
 		public static Vector3 mousePosition => Engine.MousePosition;
 		public static string inputString => typed;
 		public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" ? Engine.Scroll : 0;

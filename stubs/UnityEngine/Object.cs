@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal virtual string GetName() => objName;
 		internal virtual void SetName(string value) { objName = value; }
 		public string name { get { return GetName(); } set { SetName(value); } }
-		public int GetInstanceID() => id;
 		internal Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.id = ++nextId; return o; }
 
 		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
@@ -30,7 +29,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) => Destroy(obj, 0);
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.pendingDestroys.Add((obj, Engine.time + t)); }
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object Instantiate(Object original) => Engine.Clone(original, null, Quaternion.identity);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation);
@@ -139,9 +137,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => Live.FirstOrDefault(g => g.tag == tag);
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Live.Where(g => g.tag == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -184,7 +179,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool awoken, started;
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine, null);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -231,9 +225,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Method)] public sealed class RPCAttribute : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
@@ -247,6 +238,5 @@ namespace UnityEngine
 		public UnityException() { }
 		public UnityException(string message) : base(message) { }
 	}
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
 }

@@ -33,22 +33,10 @@ namespace UnityEngine
 			get { _ = material; return (Material[])mats.Clone(); }
 			set { sharedMaterials = value; ownsMaterial = true; }
 		}
-		public Bounds bounds
-		{
-			get
-			{
-				MeshFilter f = GetComponent<MeshFilter>();
-				if (f == null || f.sharedMesh == null) return new Bounds(transform.position, Vector3.zero);
-				Bounds b = f.sharedMesh.bounds;
-				return new Bounds(transform.TransformPoint(b.center), Vector3.Scale(b.size, transform.lossyScale));
-			}
-		}
-		// Seen by the main camera.
-		public bool isVisible { get { Camera c = Camera.main; return enabled && go.activeInHierarchy && c != null && GeometryUtility.TestPlanesAABB(GeometryUtility.CalculateFrustumPlanes(c), bounds); } }
 		internal override void OnCloned() { mats = (Material[])mats.Clone(); }
 	}
 	public class MeshRenderer : Renderer { }
-	public sealed class TrailRenderer : Renderer { public float time = 5, startWidth = 1, endWidth = 1; public bool autodestruct; }
+	public sealed class TrailRenderer : Renderer { public float time = 5, startWidth = 1, endWidth = 1; }
 
 	public sealed class Shader : Object
 	{
@@ -91,26 +79,6 @@ namespace UnityEngine
 			set { while (subMeshes.Count < value) subMeshes.Add(new int[0]); if (value >= 0 && value < subMeshes.Count) subMeshes.RemoveRange(value, subMeshes.Count - value); }
 		}
 		public int[] GetTriangles(int submesh) => (int[])subMeshes[submesh].Clone();
-		public void SetTriangles(int[] triangles, int submesh) { subMeshCount = Math.Max(subMeshCount, submesh + 1); subMeshes[submesh] = (int[])triangles.Clone(); }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			Vector3 min = vertices[0], max = vertices[0];
-			foreach (Vector3 v in vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
-			bounds = new Bounds((min + max) / 2, max - min);
-		}
-		public void RecalculateNormals()
-		{
-			var n = new Vector3[vertices.Length];
-			int[] t = triangles;
-			for (int i = 0; i + 2 < t.Length; i += 3)
-			{
-				Vector3 face = Vector3.Cross(vertices[t[i + 1]] - vertices[t[i]], vertices[t[i + 2]] - vertices[t[i]]);
-				n[t[i]] += face; n[t[i + 1]] += face; n[t[i + 2]] += face;
-			}
-			normals = n.Select(v => v.normalized).ToArray();
-		}
-		public void Optimize() { }
 		public void Clear()
 		{
 			vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0];
@@ -130,8 +98,6 @@ namespace UnityEngine
 		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
 		public static Camera main => (Camera)Object.FindObjectsOfType(typeof(Camera)).FirstOrDefault(c => ((Camera)c).enabled && ((Camera)c).CompareTag("MainCamera"));
 		public float aspect => (float)Screen.width / Screen.height;
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 		float Focal => 1 / (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 
 		// Screen point: x, y in pixels from the bottom left, z the distance in front of the camera.
@@ -140,11 +106,6 @@ namespace UnityEngine
 			Vector3 l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			float f = Focal, z = l.z == 0 ? 1e-6f : l.z;
 			return new Vector3((l.x * f / aspect / z + 1) / 2 * Screen.width, (l.y * f / z + 1) / 2 * Screen.height, l.z);
-		}
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 s = WorldToScreenPoint(position);
-			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
