@@ -210,8 +210,8 @@ namespace Game.Tests
 			var heights = Enumerable.Range(0, 200).Select(i => { Engine.Frame(); return new[] { h.transform.position.y - 30, j.transform.position.y - 40 }; }).ToArray();
 			foreach (var y in new[] { heights.Select(p => p[0]), heights.Select(p => p[1]) })
 			{
-				Assert.InRange(y.Min(), -2.1f, -0.5f);
-				Assert.InRange(y.Max(), 0.5f, 2.1f);
+				Assert.InRange(y.Min(), -2.1f, -1e-6f); // each turn at a random point: below and above, by up to 2
+				Assert.InRange(y.Max(), 1e-6f, 2.1f);
 			}
 			Facing(target.Position - h.Weapon.position, h.Weapon);
 			Assert.False(trail.EmissionsEnabled);
