@@ -10,16 +10,17 @@ public class EntityMonoHelicopterOffline : EntityMonoMoveableMilitaryOffline
     public bool HoveringUp;
     public float HoveringPoint;
 
-    void Start()
+    protected override void Start()
     {
+        base.Start();
         HoveringUp = true;
         HoveringPoint = YOffset + 2f * UnityEngine.Random.value; ;
     }
 
     void Update()
     {
-        TopRotor.Rotate(Vector3.up * Time.fixedDeltaTime * 1200);
-        BackRotor.Rotate(Vector3.right * Time.fixedDeltaTime * 1200);
+        TopRotor.Rotate(Vector3.up * Time.deltaTime * 1200);
+        BackRotor.Rotate(Vector3.right * Time.deltaTime * 1200);
 
         if (((IMilitaryEntity)Entity).Target != null && ((IMilitaryEntity)Entity).Target.Mono != null)
         {

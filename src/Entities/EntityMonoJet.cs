@@ -8,8 +8,9 @@ public class EntityMonoJet : EntityMonoMovableMilitary
 
     public ExplosionBase[] SmokeTrails;
 
-    void Start()
+    protected override void Start()
     {
+        base.Start();
         HoveringUp = true;
         HoveringPoint = YOffset + 2f * UnityEngine.Random.value; ;
     }

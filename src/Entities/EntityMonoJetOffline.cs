@@ -7,8 +7,9 @@ public class EntityMonoJetOffline : EntityMonoMoveableMilitaryOffline
 
     public ExplosionBase[] SmokeTrails;
 
-    void Start()
+    protected override void Start()
     {
+        base.Start();
         HoveringUp = true;
         HoveringPoint = YOffset + 2f * UnityEngine.Random.value; ;
     }

@@ -23,12 +23,12 @@ public class EntityMonoMilitaryOffline : EntityMonoMilitary
         foreach (IEntity entity in InputHandler.SelectedEntities.Values)
         {
             if (!(entity is IMilitaryEntity))
-                return;
+                continue;
 
             var militaryEntity = entity as IMilitaryEntity;
 
             if (!militaryEntity.IsMine)
-                return;
+                continue;
 
             if (!militaryEntity.TargetTypesCanAttack.Contains(rightClickedEntity.TargetType))
             {

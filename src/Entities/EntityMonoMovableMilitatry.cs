@@ -73,9 +73,10 @@ public class EntityMonoMovableMilitary : EntityMonoMilitary
             this.transform.rotation = lastFrame.Rotation;
             this.AlignToTerrain();
             Frames.Clear();
+            this.StopAllCoroutines();
         }
 
-        else if (Frames.Count == 0)
+        if (Frames.Count == 0)
         {
             Frames.AddFirst(new Frame(pos, rot, (float)Math.Abs(uLink.Network.time - timestamp), timestamp));
             this.StartCoroutine(ProgressThroughFrames());

@@ -381,7 +381,7 @@ class InputHandler
                     {
                         //if it's not mine, forget about setting path
                         if (!entity.IsMine)
-                            return;                        
+                            continue;                        
 
                         //if it's military, set target to null
                         if (entity is IMilitaryEntity)

@@ -42,6 +42,7 @@ namespace Game.Tests
 		{
 			Play.MainMenu();
 			Engine.Run(1.1f); // a game's one-second loops left running see it is over
+			World.rng = new System.Random(1); // the same picks each run: my base at the first starting point
 			Camera.main.transform.position = new Vector3(500, 100, 500); // where the first scene has it
 			CameraController.FocusPosition(new Vector3(500, 0, 565));
 			if (holder == null)
@@ -336,6 +337,7 @@ namespace Game.Tests
 				Assert.True(farthest > 480); // the path goes round the wall
 				Assert.True(Vector3.Distance(World.NormalizeY(tanks[0].Position), new Vector3(500, 0, 430)) < 15);
 				var enemy = Stage.Spawn(1, World.AI, 500, 520);
+				Engine.Run(2); // it drops from the sky with no collider
 				Stage.Click(enemy.Position, KeyCode.Mouse1); // a right click on it
 				Engine.Run(10);
 				Assert.True(tanks[0].Position.z > 460); // pursued it into range

@@ -126,8 +126,6 @@ public class GUIHandler : MonoBehaviour
 				InputHandler.SelectedEntityToProduceGameObject.SetActive(true);
 			}
 
-			lWDisplay = value;
-
 			if (value == LeftWindowDisplay.None || lWDisplay == LeftWindowDisplay.None)
 			{
 				GameAudio.PlaySound(GameAudio.MenuOpenOrClose);
@@ -136,6 +134,8 @@ public class GUIHandler : MonoBehaviour
 			{
 				GameAudio.PlaySound(GameAudio.MenuInteraction);
 			}
+
+			lWDisplay = value;
 		}
 	}
 
@@ -1053,7 +1053,7 @@ public class GUIHandler : MonoBehaviour
 		}
 		
 		List<AIMilitaryEntity> nextWave = new List<AIMilitaryEntity>();
-		var spawnPoint = World.AvailableAISpawnPoints[World.rng.Next(0, World.AvailableAISpawnPoints.Count - 1)];
+		var spawnPoint = World.AvailableAISpawnPoints[World.rng.Next(0, World.AvailableAISpawnPoints.Count)];
 		for (int i = 0; i < 5; i++)
 		{
 			AIMilitaryEntity newEntity = World.SpawnEntity(
@@ -1117,7 +1117,7 @@ public class GUIHandler : MonoBehaviour
 			waves--;
 			List<AIMilitaryEntity> nextWave = new List<AIMilitaryEntity>();
 
-			var spawnPoint = World.AvailableAISpawnPoints[World.rng.Next(0, World.AvailableAISpawnPoints.Count - 1)];
+			var spawnPoint = World.AvailableAISpawnPoints[World.rng.Next(0, World.AvailableAISpawnPoints.Count)];
 			foreach(AIMilitaryEntity toSpawn in World.AiTypes)
 			{
 				AIMilitaryEntity newEntity = World.SpawnEntity(toSpawn, World.AI, spawnPoint) as AIMilitaryEntity;
@@ -1131,7 +1131,7 @@ public class GUIHandler : MonoBehaviour
 		// Final wave
 		List<AIMilitaryEntity> finalWave = new List<AIMilitaryEntity>();
 		
-		var finalSpawnPoint = World.AvailableAISpawnPoints[World.rng.Next(0, World.AvailableAISpawnPoints.Count - 1)];
+		var finalSpawnPoint = World.AvailableAISpawnPoints[World.rng.Next(0, World.AvailableAISpawnPoints.Count)];
 		foreach(AIMilitaryEntity toSpawn in World.AiTypes)
 		{
 			for (int i = 0; i < 5; i++)

@@ -215,9 +215,9 @@ public partial class World : uLink.MonoBehaviour
 	{
 		var toSpawn = new List<AIMilitaryEntity>();
 		AIMilitaryEntity[] airs = AiTypes.Where(e => e.TargetType == TargetTypes.Air).ToArray();
-		toSpawn.Add(airs[rng.Next(0, airs.Length - 1)]);
+		toSpawn.Add(airs[rng.Next(0, airs.Length)]);
 		AIMilitaryEntity[] ground = AiTypes.Where(e => e.TargetType == TargetTypes.Ground).ToArray();
-		toSpawn.Add(ground[rng.Next(0, ground.Length - 1)]);
+		toSpawn.Add(ground[rng.Next(0, ground.Length)]);
 		return toSpawn;
 	}
 
@@ -227,7 +227,7 @@ public partial class World : uLink.MonoBehaviour
 		while (InGame)
 		{
 			var nextWave = new List<AIMilitaryEntity>();
-			Vector3 spawnPoint = AvailableAISpawnPoints[rng.Next(0, AvailableAISpawnPoints.Count - 1)];
+			Vector3 spawnPoint = AvailableAISpawnPoints[rng.Next(0, AvailableAISpawnPoints.Count)];
 			foreach(AIMilitaryEntity toSpawn in PickRandomEntityTypes())
 			{
 				int spawnAmount = (WaveNumber * ((WaveNumber > 10) ? (WaveNumber / 10) : 1)) - 2;
@@ -428,7 +428,7 @@ public partial class World : uLink.MonoBehaviour
 			InGameToolbar.TimeUntilRewards = 10;
 			List<UnityEngine.Vector3> spawns = CurrentTerrain.GetComponentsInChildren<Transform>()
 				.Where(t => t.name == "StartingPoint").Select(t => t.position).ToList();
-			UnityEngine.Vector3 spawnXY = spawns[rng.Next(0, spawns.Count - 1)];
+			UnityEngine.Vector3 spawnXY = spawns[rng.Next(0, spawns.Count)];
 			spawns.Remove(spawnXY);
 			((Building)SpawnEntity(Entity.Prototypes[7], MeInfo, new UnityEngine.Vector3(spawnXY.x, 0f, spawnXY.z))).UnderConstruction = false;
 			if (Mode == WorldModes.Tutorial)

@@ -50,7 +50,7 @@ public class AIMilitaryEntity : MilitaryEntity
 
     public void UpdateRadar()
     {
-        Radar = World.Entities.Values.Where(entity => World.AI.ID != entity.Owner.ID && Vector3.Distance(entity.Position, this.Position) < this.Range + 150 && entity.Mono != null && this.TargetTypesCanAttack.Contains(entity.TargetType));
+        Radar = World.Entities.Values.Where(entity => World.AI.ID != entity.Owner.ID && entity.Mono != null && Vector3.Distance(entity.Position, this.Position) < this.Range + 150 && this.TargetTypesCanAttack.Contains(entity.TargetType));
 
         if (Radar.Count() == 0)
         {

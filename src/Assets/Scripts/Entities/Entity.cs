@@ -195,7 +195,7 @@ public abstract class Entity : IEntity
     private static System.Collections.IEnumerator LowerDownNewEntityAndCreateSmoke(IEntity entity)
     {
         entity.Position += Vector3.up * 80f; //Drop the model from way up in the sky
-        entity.Mono.collider.enabled = true;
+        entity.Mono.collider.enabled = false;
 
         float waitTime = 1 * UnityEngine.Random.value;
         yield return new WaitForSeconds(waitTime); //Wait for a short moment, randomized so that never more than 1 second, so that not all of them will drop at the same time

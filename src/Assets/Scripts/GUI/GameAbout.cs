@@ -46,6 +46,7 @@ static class GameAbout
         if (GUILayout.Button("Toggle Sound " + (GameAudio.SoundEnabled ? "Off" : "On")))
         {
             GameAudio.SoundEnabled = !GameAudio.SoundEnabled;
+            GameAudio.SoundPlayer.enabled = GameAudio.SoundEnabled;
             UnityEngine.PlayerPrefs.SetString("SoundEnabled", GameAudio.SoundEnabled.ToString());
         }
     }

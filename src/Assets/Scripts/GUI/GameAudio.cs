@@ -91,7 +91,7 @@ class GameAudio : MonoBehaviour
         {
             if (entity is Building && entitiesToPlay.Count(e => e.Mono.Audio.clip.name == entity.Mono.Audio.clip.name) <= 2)
             {
-                if (World.Entities.Values.Count(e =>  e is Building && e.Mono.Audio.isPlaying) <= 3)
+                if (World.Entities.Values.Count(e =>  e is Building && e.Mono.Audio != null && e.Mono.Audio.isPlaying) <= 3)
                 {
                     entitiesToPlay.Add(entity);
                     continue;
@@ -133,7 +133,7 @@ class GameAudio : MonoBehaviour
         }
 
 
-        foreach (IEntity entity in World.Entities.Values)
+        foreach (IEntity entity in World.Entities.Values.Where(e => e.Mono.Audio != null))
         {
             if (entitiesToPlay.Contains(entity) && !entity.Mono.Audio.isPlaying)
                 entity.Mono.Audio.Play();
@@ -181,6 +181,7 @@ class GameAudio : MonoBehaviour
         if (string.Equals(PlayerPrefs.GetString("SoundEnabled"), "false", StringComparison.OrdinalIgnoreCase))
         {
             Debug.Log("Disabling sound");
+            SoundEnabled = false;
             SoundPlayer.enabled = false;
         }
 

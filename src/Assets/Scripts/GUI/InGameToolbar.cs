@@ -37,12 +37,12 @@ internal static class InGameToolbar {
     }
     public static void DisplayBuildingRewards(IEnumerable<Commodity> rewards) {
         LastReward = rewards;
-        World.SRoutine(ActivateDisplayRewards());
+        World.SRoutine(ActivateDisplayRewards(rewards));
     }
-    private static IEnumerator ActivateDisplayRewards() {
+    private static IEnumerator ActivateDisplayRewards(IEnumerable<Commodity> rewards) {
         DrawingLastReward = true;
         yield return new WaitForSeconds(4);
-        DrawingLastReward = false;
+        if (LastReward == rewards) DrawingLastReward = false;
     }
 }
 

@@ -48,7 +48,7 @@ public class EntityMonoMovableOffline : EntityMono, IEntityMonoMoveableOffline
                 {
                     LinkedList<Vector3> vects = new LinkedList<Vector3>();
                     foreach (Vector3 vect in alreadyCalculatedPath) { vects.AddLast(new Vector3(vect.x, vect.y, vect.z)); }
-                    while (vects.Count > 1 && !Physics.Linecast(entityMono.Vehicle.Position, vects.First.Value, 1 << LayerMask.NameToLayer("Default"))) { vects.RemoveFirst(); }
+                    while (vects.Count > 1 && !Physics.Linecast(entityMono.Vehicle.Position, vects.First.Next.Value, 1 << LayerMask.NameToLayer("Default"))) { vects.RemoveFirst(); }
                     path = vects; break;
                 }
             }
@@ -127,7 +127,7 @@ public class EntityMonoMovableOffline : EntityMono, IEntityMonoMoveableOffline
         {
             this.BehaviourSeparation.enabled = false;
         }
-        else if (this.BehaviourSeparation.enabled && Vector3.Distance(World.NormalizeY(this.transform.position), BehaviourGoToTarget.Target) > EntityMonoMovableOffline.TurnOffSeparationDistance)
+        else if (!this.BehaviourSeparation.enabled && Vector3.Distance(World.NormalizeY(this.transform.position), BehaviourGoToTarget.Target) > EntityMonoMovableOffline.TurnOffSeparationDistance)
         {
             this.BehaviourSeparation.enabled = true;
         }

@@ -57,9 +57,9 @@ public class EntityMonoMoveableMilitaryOffline : EntityMonoMovableOffline, IEnti
         List<IEntityMonoMoveableOffline> unitsToMove = new List<IEntityMonoMoveableOffline>();
         foreach (IEntity entity in InputHandler.SelectedEntities.Values)
         {
-            if (!(entity is IMilitaryEntity)) return;
+            if (!(entity is IMilitaryEntity)) continue;
             IMilitaryEntity militaryEntity = entity as IMilitaryEntity;
-            if (!militaryEntity.IsMine) return;
+            if (!militaryEntity.IsMine) continue;
             if (!militaryEntity.TargetTypesCanAttack.Contains(rightClickedEntity.TargetType)) continue;
             militaryEntity.Target = rightClickedEntity;
             if (!(militaryEntity.Mono is IEntityMonoMoveableOffline)) continue;

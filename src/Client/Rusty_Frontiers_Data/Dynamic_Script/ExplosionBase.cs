@@ -57,6 +57,8 @@ public class ExplosionBase : MonoBehaviour
                 if (chunk.InheritParentVelocity && parent.rigidbody != null)
                     chu.rigidbody.AddForce(parent.rigidbody.velocity, ForceMode.VelocityChange);
             }
+            else
+                yield return null;
         }
     }
 
@@ -82,12 +84,14 @@ public class ExplosionBase : MonoBehaviour
                     if (XZOverrideToNotOnlyPositive)
                         particlesEmitted[i].XZOnlyPositive = false;
                     float distanceTraveledLastFrame = Vector3.Distance(particle.PositionLastFrame, particle.transform.position);
-                    float percent = i / particlesEmitted.Count;
+                    float percent = (float)i / particlesEmitted.Count;
                     Vector3 dirToLastFrame = particle.PositionLastFrame - particle.transform.position;
                     dirToLastFrame.Normalize();
                     particlesEmitted[i].transform.position += percent * distanceTraveledLastFrame * dirToLastFrame;
                 }
             }
+            else
+                yield return null;
         }
     }
 

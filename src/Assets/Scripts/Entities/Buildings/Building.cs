@@ -103,6 +103,7 @@ public abstract class Building : ISpawnIndicators, IEntity {
 			Position = new Vector3(Position.x, yPosForConstruction, Position.z);
 			yield return new WaitForSeconds(.1f);
 		}
+		if(Mono == null) yield break;
 		Position = new Vector3(Position.x, Mono.YOffset, Position.z);
 		UnderConstruction = false;
 	}

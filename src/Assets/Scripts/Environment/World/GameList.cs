@@ -56,7 +56,7 @@ internal static class GameList {
             if (Input.GetKey(KeyCode.Delete) || Input.GetKey(KeyCode.Backspace)) {
                 if (ChatInput.Length > 0) ChatInput = ChatInput.Remove(ChatInput.Length - 1);
             }
-            else if (ChatInput.Length < MaxChatLength) ChatInput += Event.current.character;
+            else if (ChatInput.Length < MaxChatLength && Event.current.character != '\0') ChatInput += Event.current.character;
             if (ChatInput.Length > 0 && ChatInput[ChatInput.Length - 1] != ' ') ChatInput = ChatInput.Trim();
         }
         GUILayout.EndVertical();

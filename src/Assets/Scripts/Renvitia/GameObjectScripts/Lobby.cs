@@ -56,7 +56,7 @@ internal static class Lobby
 					}
 					else
 					{
-						if (ChatInput.Length < MaxChatLength)
+						if (ChatInput.Length < MaxChatLength && Event.current.character != '\0')
 						{
 							ChatInput += Event.current.character;
 						}

@@ -10,8 +10,9 @@ internal class EntityMonoHelicopter : EntityMonoMovableMilitary
     public bool HoveringUp;
     public float HoveringPoint;
 
-    void Start()
+    protected override void Start()
     {
+        base.Start();
         HoveringUp = true;
         HoveringPoint = YOffset + 2f * UnityEngine.Random.value; ;
 
@@ -19,8 +20,8 @@ internal class EntityMonoHelicopter : EntityMonoMovableMilitary
 
     void Update()
     {
-        TopRotor.Rotate(Vector3.up * Time.fixedDeltaTime * 1200);
-        BackRotor.Rotate(Vector3.right * Time.fixedDeltaTime * 1200);
+        TopRotor.Rotate(Vector3.up * Time.deltaTime * 1200);
+        BackRotor.Rotate(Vector3.right * Time.deltaTime * 1200);
 
         if (((IMilitaryEntity)Entity).Target != null && ((IMilitaryEntity)Entity).Target.Mono != null)
         {
