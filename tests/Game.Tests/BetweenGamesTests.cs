@@ -69,6 +69,7 @@ namespace Game.Tests
 			Play.Click("Sit");
 			Play.Click("Stand");
 			Engine.KeyEvent(KeyCode.Return);
+			Engine.KeyEvent(KeyCode.LeftShift); // no character
 			Engine.Keys("gg\n");
 			Play.Frames(5);
 			Play.Server("UpdateStartCountDown");

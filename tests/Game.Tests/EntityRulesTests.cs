@@ -25,6 +25,22 @@ namespace Game.Tests
 			}
 		}
 
+		// Any starting point can be mine, and any of the others a wave's, of any AI type: with these picks, the last of each.
+		[Fact]
+		public void MyBaseAndAWaveMayStartAtAnyStartingPointWithAnyAIType()
+		{
+			using (new Stage(400, 400, 500, 400, 590, 590))
+			{
+				World.rng = new System.Random(111);
+				Stage.Survival();
+				Assert.Equal(new Vector3(590, 0, 590), World.Entities.Values.Single().Position);
+				Engine.Run(30.5f);
+				var wave = Stage.Of(e => e.IsAI);
+				Assert.Equal(new[] { 6, 3 }, wave.Select(e => e.EntityType)); // the Stealth Fighter and the Mobile Artillery
+				Assert.All(wave, e => Assert.True(Vector3.Distance(World.NormalizeY(e.Position), new Vector3(500, 0, 400)) < 10));
+			}
+		}
+
 		[Fact]
 		public void TheAITargetsTheNearestOfWhatItCanAttackWithinItsRadarElseAnywhere()
 		{

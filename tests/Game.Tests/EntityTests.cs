@@ -253,6 +253,7 @@ namespace Game.Tests
 				Assert.True(Vector3.Distance(new Vector3(400, 0, 440), World.NormalizeY(superAirDefender.Position)) < 0.1f);
 				Assert.Equal(15000, Play.Money);
 				Assert.Contains("Box: 1/8", Play.Screen);
+				Assert.DoesNotContain(Engine.Log, l => l.Contains("Exception")); // idle sounds pass over it until it has its audio source
 
 				Stage.Press(KeyCode.C);
 				Play.Click("icontank");
@@ -307,7 +308,7 @@ namespace Game.Tests
 				wall.tag = "NoMovementZone";
 				wall.AddComponent<BoxCollider>().size = new Vector3(3, 10, 180);
 				Stage.Survival();
-				var tanks = new[] { Stage.Spawn(1, World.MeInfo, 420, 420), Stage.Spawn(1, World.MeInfo, 430, 420) };
+				var tanks = new[] { Stage.Spawn(1, World.MeInfo, 420, 420), Stage.Spawn(1, World.MeInfo, 455, 420) };
 				var helicopter = Stage.Spawn(0, World.MeInfo, 425, 435);
 				Engine.Run(2);
 				Stage.Drag(tanks[0], tanks[1], helicopter);
@@ -332,10 +333,14 @@ namespace Game.Tests
 				Assert.True(Vector3.Distance(World.NormalizeY(CameraController.CameraPosition), tanks[0].Position + new Vector3(0, 0, -65)) < 3);
 
 				Stage.Click(new Vector3(500, 0, 430), KeyCode.Mouse1); // a right click on the ground behind the wall
-				float farthest = 0;
-				for (int s = 0; s < 30; s++, farthest = Mathf.Max(farthest, tanks[0].Position.z)) Engine.Run(0.5f);
-				Assert.True(farthest > 480); // the path goes round the wall
-				Assert.True(Vector3.Distance(World.NormalizeY(tanks[0].Position), new Vector3(500, 0, 430)) < 15);
+				var tracks = tanks.Select(t => new List<Vector3>()).ToArray();
+				for (int s = 0; s < 60; s++) { Engine.Run(0.25f); for (int t = 0; t < 2; t++) tracks[t].Add(tanks[t].Position); }
+				foreach (var track in tracks) // the path goes round the wall; the second tank takes the first's from the last point it sees
+				{
+					Assert.Contains(track, p => p.z > 480);
+					Assert.DoesNotContain(track, p => p.x > 458 && p.x < 462 && p.z < 475); // not through it
+				}
+				Assert.All(tanks, t => Assert.True(Vector3.Distance(World.NormalizeY(t.Position), new Vector3(500, 0, 430)) < 15));
 				var enemy = Stage.Spawn(1, World.AI, 500, 520);
 				Engine.Run(2); // it drops from the sky with no collider
 				Stage.Click(enemy.Position, KeyCode.Mouse1); // a right click on it
@@ -372,6 +377,11 @@ namespace Game.Tests
 				Engine.Run(1);
 				Assert.Empty(mono.Frames); // played
 				Assert.True(Vector3.Distance(new Vector3(450, mono.YOffset, 420), mono.transform.position) < 0.1f); // on the ground
+				Engine.DeltaTime = 0.001f; // the client lags: over 100 frames buffer up, then it snaps to the last and plays on from there
+				for (int f = 1; f <= 102; f++) { uLink.Server.Send(1, "UpdateMonoOrientation", new[] { 101 }, new[] { 450f + f }, new[] { 420f }, new[] { Quaternion.identity }); Engine.Frame(); }
+				Engine.DeltaTime = 0.05f;
+				Engine.Run(1);
+				Assert.True(Vector3.Distance(new Vector3(552, mono.YOffset, 420), mono.transform.position) < 0.1f, "at " + mono.transform.position);
 
 				Play.Server("UpdateMilitaryEntitiesFireWeaponAndDestroy", new[] { 102 }, new[] { 201 });
 				Assert.False(World.Entities.ContainsKey(201));

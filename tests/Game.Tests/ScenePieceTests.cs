@@ -187,6 +187,15 @@ namespace Game.Tests
 			Assert.True(explosion);
 			Engine.Run(4);
 			Assert.False(explosion);
+
+			// Emissions turned off with no time between them: each waits a frame at a time, and the game goes on.
+			var held = new GameObject("T8Held").AddComponent<ExplosionBase>();
+			held.ChunksToEmit = new[] { chunk }; held.ParticlesToEmit = new[] { particle }; held.EmissionsEnabled = false;
+			Assert.True(System.Threading.Tasks.Task.Run(() => Play.Frames(2)).Wait(5000), "the game hangs");
+			Assert.Empty(Live<ExplosionParticle>("Smoke"));
+			held.EmissionsEnabled = true;
+			Play.Frames(1);
+			Assert.Equal(18, Live<ExplosionParticle>("Smoke").Length);
 		}
 
 		// Helicopter and jet hover within 2 of their height, the helicopter's weapon on its target; the jet's trail smokes in flight.
@@ -220,6 +229,17 @@ namespace Game.Tests
 			Engine.Run(1);
 			Assert.True(trail.EmissionsEnabled);
 			Assert.InRange(Live<ExplosionParticle>("Smoke").Length, 8, 11);
+
+			// Each fires with its sound, online and offline: its Start finds its audio source.
+			GameObject missile = Prefab("Missile", typeof(WeaponProjectileMissile));
+			foreach (EntityMonoMilitary m in new EntityMonoMilitary[] { h, j }) { m.LaunchPoint = m.transform; m.LaunchEffectPrefab = m.ProjectilePrefab = missile; m.FireWeaponSound = GameAudio.Click; }
+			var offline = new[] { typeof(EntityMonoHelicopterOffline), typeof(EntityMonoJetOffline) }.Select(t => (EntityMonoMoveableMilitaryOffline)Unit(0, new Vector3(300, 30, 350), t).Mono).ToArray();
+			foreach (var o in offline) { o.LaunchPoint = o.transform; o.LaunchEffectPrefab = o.ProjectilePrefab = missile; o.FireWeaponSound = GameAudio.Click; }
+			Play.Frames(1);
+			Engine.Log.Clear();
+			h.FireWeapon(target); j.FireWeapon(target);
+			foreach (var o in offline) o.FireWeapon(target);
+			Assert.Equal(4, Engine.Log.Count(l => l == "play " + GameAudio.Click.name));
 		}
 
 		// The tank aims level at its target and fires a bullet that flies, explodes there and cleans up.
