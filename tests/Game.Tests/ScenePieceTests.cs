@@ -191,7 +191,9 @@ namespace Game.Tests
 			// Emissions turned off with no time between them: each waits a frame at a time, and the game goes on.
 			var held = new GameObject("T8Held").AddComponent<ExplosionBase>();
 			held.ChunksToEmit = new[] { chunk }; held.ParticlesToEmit = new[] { particle }; held.EmissionsEnabled = false;
-			Assert.True(System.Threading.Tasks.Task.Run(() => Play.Frames(2)).Wait(5000), "the game hangs");
+			var frames = new System.Threading.Thread(() => Play.Frames(2)) { IsBackground = true };
+			frames.Start();
+			Assert.True(frames.Join(5000), "the game hangs");
 			Assert.Empty(Live<ExplosionParticle>("Smoke"));
 			held.EmissionsEnabled = true;
 			Play.Frames(1);
