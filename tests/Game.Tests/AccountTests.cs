@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Jobs 2-6: log in, register, guest, upgrade account, connection.
+	// Log in, register, guest, upgrade account, connection.
 	[Collection("Game")]
 	public class AccountTests
 	{

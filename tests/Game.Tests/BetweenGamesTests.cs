@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Jobs 7-14: game list, lobby, friends, top 100, store, settings, coin rewards, game over.
+	// Game list, lobby, friends, top 100, store, settings, coin rewards, game over.
 	[Collection("Game")]
 	public class BetweenGamesTests
 	{

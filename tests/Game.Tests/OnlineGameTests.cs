@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Jobs 15-20: the online game, player1 (id 1) against rival (id 2), the server played by the test.
+	// The online game, player1 (id 1) against rival (id 2), the server played by the test.
 	[Collection("Game")]
 	public class OnlineGameTests
 	{

@@ -6,7 +6,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	// Jobs 27-32: components a scene or prefab holds, attached here as the prefab would hold them.
+	// Components a scene or prefab holds, attached here as the prefab would hold them.
 	[Collection("Game")]
 	public class ScenePieceTests : IDisposable
 	{
@@ -80,7 +80,7 @@ namespace Game.Tests
 			Engine.Run(3);
 		}
 
-		// 27: the scene's camera: W A S D within 200..800, the wheel within 50..150, FocusPosition; still while chat types.
+		// The scene's camera: W A S D within 200..800, the wheel within 50..150, FocusPosition; still while chat types.
 		[Fact]
 		public void CameraMovesZoomsAndFocusesWithinTheMap()
 		{
@@ -114,7 +114,7 @@ namespace Game.Tests
 			Assert.Equal(before, Cam);
 		}
 
-		// 28: menu music in menus, game music in game, switching with the state.
+		// Menu music in menus, game music in game, switching with the state.
 		[Fact]
 		public void MusicFollowsTheGameState()
 		{
@@ -164,7 +164,7 @@ namespace Game.Tests
 			Assert.True(building.Mono.Audio.isPlaying);
 		}
 
-		// 29: an explosion emits chunks and particles (chunks emit theirs); particles fade and die; it goes after 5 s.
+		// An explosion emits chunks and particles (chunks emit theirs); particles fade and die; it goes after 5 s.
 		[Fact]
 		public void ExplosionEmitsChunksAndParticlesAndCleansUp()
 		{
@@ -341,7 +341,7 @@ namespace Game.Tests
 			Assert.InRange(levels.Max(), 1.5f, 1.61f);
 		}
 
-		// 30: G combines the children's meshes, one per material, and turns their renderers off.
+		// G combines the children's meshes, one per material, and turns their renderers off.
 		[Fact]
 		public void CombineChildrenMergesMeshesPerMaterial()
 		{
@@ -379,7 +379,7 @@ namespace Game.Tests
 			Assert.Same(roof, combined.First(f => f.sharedMesh.vertexCount == 6).renderer.sharedMaterial);
 		}
 
-		// 31: R instantiates Test's object at (35, 10, 25).
+		// R instantiates Test's object at (35, 10, 25).
 		[Fact]
 		public void TestInstantiatesItsObjectOnR()
 		{
@@ -391,7 +391,7 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(35, 10, 25), Assert.Single(Live<Transform>("Crate")).position);
 		}
 
-		// 32: the rude-ban report, permanent or with the hours left.
+		// The rude-ban report, permanent or with the hours left.
 		[Fact]
 		public void BanReportsSayPermanentOrHoursLeft()
 		{
