@@ -479,10 +479,10 @@ class InputHandler
         Dictionary<int, IEntity> potentialSelectedEntities = new Dictionary<int, IEntity>();
         foreach (IEntity entity in World.Entities.Values.Where(e => e.Mono.gameObject.activeSelf))
         {                
-            Vector3 v = Camera.main.WorldToScreenPoint(entity.Mono.transform.position);
-            Vector2 bv = new Vector2(v.x, Screen.height - v.y);
+            Vector3 screenPoint = Camera.main.WorldToScreenPoint(entity.Mono.transform.position);
+            Vector2 guiPoint = new Vector2(screenPoint.x, Screen.height - screenPoint.y);
 
-            if (marqueeRect.Contains(bv) || backupRect.Contains(bv))                
+            if (marqueeRect.Contains(guiPoint) || backupRect.Contains(guiPoint))                
                 potentialSelectedEntities.Add(entity.ID, entity);
         }
 
@@ -507,7 +507,7 @@ class InputHandler
                     
                     //but if there are military entities, select one of them first
                     if (potentialSelectedEntities.Values.Any(e => e is IMilitaryEntity))
-                        entity = potentialSelectedEntities.Values.First(e => e is IMilitaryEntity) as IMilitaryEntity;
+                        entity = potentialSelectedEntities.Values.First(e => e is IMilitaryEntity);
                     else
                         entity = potentialSelectedEntities.Values.First();
 

@@ -254,7 +254,7 @@ internal static class Market
     // The sliders' values as commodities, the sliders set back to 0; null when they offer nothing.
     internal static Commodities TakeOffer(List<int> types, Dictionary<int, float> values)
     {
-        if (values.Values.All((num) => num < 1))
+        if (values.Values.All(amount => amount < 1))
         {
             return null;
         }

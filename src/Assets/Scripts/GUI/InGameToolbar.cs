@@ -50,10 +50,10 @@ internal class FloatCommodity {
     internal int CommodityAmount;
     internal Texture2D CommodityTexture;
     internal Commodity ToReference;
-    internal FloatCommodity(Commodity copy) {
-        CommodityAmount = copy.Amount;
-        CommodityTexture = Commodity.Icons[copy.CommodityType];
-        ToReference = copy;
+    internal FloatCommodity(Commodity commodity) {
+        CommodityAmount = commodity.Amount;
+        CommodityTexture = Commodity.Icons[commodity.CommodityType];
+        ToReference = commodity;
     }
     internal bool IsRawCommodity { get { return ToReference.IsRawCommodity; } }
     internal void UpdateAmount() {

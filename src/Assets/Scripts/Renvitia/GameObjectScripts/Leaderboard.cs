@@ -15,12 +15,12 @@ public class Leaderboard : MonoBehaviour
         GUILayout.EndHorizontal();
         
         LeaderboardScroll = GUILayout.BeginScrollView(LeaderboardScroll);
-        int num = 1;
+        int rank = 1;
         foreach(Player p in Top100Players)
         {
             GUILayout.BeginHorizontal();
-                GUILayout.Box(num.ToString(), GUILayout.Width(100));
-                num++;
+                GUILayout.Box(rank.ToString(), GUILayout.Width(100));
+                rank++;
                 p.DrawButton(false, 100);
             GUILayout.EndHorizontal();
         }

@@ -65,7 +65,7 @@ internal static class Login
 			}
 			else if (GUILayout.Button("Login", GUILayout.Height(60)) && (UsernameField.Length >= MinUsernameLength && PasswordField.Length >= MinPasswordLength) && !UsernameField.Contains(" "))
 			{
-				World.MRPC("Login", UsernameField, PasswordField, 0.21f);
+				World.MRPC("Login", UsernameField, PasswordField, GameAbout.GameVersion);
 				GameAudio.PlaySound(GameAudio.MenuInteraction);
 				MessageField = "Attempting to login...";
 			}
@@ -154,8 +154,8 @@ internal static class Login
 		{
 			if (GUILayout.Button("Submit registration"))
 			{
-				World.MRPC("RegisterAccount", UsernameField, PasswordField, EmailField, 0.21f);
-				World.MRPC("Login", UsernameField, PasswordField, 0.21f);
+				World.MRPC("RegisterAccount", UsernameField, PasswordField, EmailField, GameAbout.GameVersion);
+				World.MRPC("Login", UsernameField, PasswordField, GameAbout.GameVersion);
 				LoginState = LoginStates.LoggingIn;
 				GUIHandler.GUIState = GUIStates.Login;
 				MessageField = "You have registered, attempting to log you in...\nif it does not log in wait a few seconds and click login";

@@ -51,7 +51,7 @@ public class MainMenu : uLink.MonoBehaviour
 		{
 			World.OfflineMode = true;
 			World.Mode = WorldModes.Tutorial;
-			World.CurrentMapType = (byte)1;
+			World.CurrentMapType = (int)MapType.Camelot;
 			World.SRoutine(World.StartGame());
 		}
 
@@ -68,6 +68,6 @@ public class MainMenu : uLink.MonoBehaviour
 		{
 			yield return new WaitForEndOfFrame();
 		}
-		World.MRPC("LoginAsGuest", 0.21f);
+		World.MRPC("LoginAsGuest", GameAbout.GameVersion);
 	}
 }
