@@ -32,10 +32,10 @@ public class GUIHandler : MonoBehaviour
 	public static Rect BtmRect;
 
 	internal static Rect MinimapRect;
-	const float WorldToMinimapHeightRatio = 200f / 300f;// .6666667f;
-	const float WorldToMinimapWidthRatio = 200f / 300f;// .6666667f;
-	const float MinimapToWorldHeightRatio = 300f / 200f;// 1.5f;
-	const float MinimapToWorldWidthRatio = 300f / 200f;// 1.5f;
+	const float WorldToMinimapHeightRatio = MinimapHeight / World.WidthAndHeight;
+	const float WorldToMinimapWidthRatio = MinimapWidth / World.WidthAndHeight;
+	const float MinimapToWorldHeightRatio = World.WidthAndHeight / MinimapHeight;
+	const float MinimapToWorldWidthRatio = World.WidthAndHeight / MinimapWidth;
 
 	internal static bool CantAfford;
 	internal static bool TerrainToSteep;
@@ -462,7 +462,7 @@ public class GUIHandler : MonoBehaviour
 		GUILayout.EndArea();
 		GUILayout.BeginArea(new Rect(Screen.width / 2 + 250, 0, 180, 300));
 		GUILayout.Box("Production");
-		GUILayout.Box(World.TotalPendings + "/8");
+		GUILayout.Box(World.TotalPendings + "/" + World.MaxPendings);
 		GUILayout.EndArea();
 		DrawPendingConstructionAndReinforcements();
 	}
@@ -478,9 +478,9 @@ public class GUIHandler : MonoBehaviour
 		{
 			if (GeometryUtility.TestPlanesAABB(planes, new Bounds(pending.Location, Vector3.one)))
 			{
-				Vector3 reinforcementOnScreenPoint = Camera.main.WorldToScreenPoint(pending.Location);
+				Vector3 pendingOnScreenPoint = Camera.main.WorldToScreenPoint(pending.Location);
 
-				Vector2 pendingOnScreenVectorCorrected = new Vector2(reinforcementOnScreenPoint.x, Screen.height - reinforcementOnScreenPoint.y);
+				Vector2 pendingOnScreenVectorCorrected = new Vector2(pendingOnScreenPoint.x, Screen.height - pendingOnScreenPoint.y);
 
 				// display reinforcement icon in the game instead of the minimap - far simpler
 				// Check if the on screen location is above the gui, or if its above the window the mouse is hovering over... right now my if statement
@@ -548,7 +548,7 @@ public class GUIHandler : MonoBehaviour
 
 		if (World.Entities.Values.Where(e => e is Building && e.Owner.ID == World.MeInfo.ID)
 		    .Select(e => e as Building)
-		    .All(b => Vector3.Distance(b.Position, InputHandler.topDownHit.point) > 75))
+		    .All(b => Vector3.Distance(b.Position, InputHandler.topDownHit.point) > Building.MaximumBuildingDistance))
 		{
 			GUILayout.Box("Too far from your buildings");
 		}
@@ -589,7 +589,7 @@ public class GUIHandler : MonoBehaviour
 		TextAnchor oldAlignment = GUI.skin.button.alignment;
 		GUI.skin.button.alignment = TextAnchor.MiddleLeft;
 
-		Action<Building[], Rank> buildBuildingList = (buildings, rank) => 
+		Action<Building[], Rank> drawConstructionRank = (buildings, rank) => 
 			{
 				// Draw the rank icon
 				GUI.Box(new Rect(currentRect.xMin, currentRect.yMin, currentRect.width, 30), rank.Icon);
@@ -605,7 +605,7 @@ public class GUIHandler : MonoBehaviour
 				currentRect = ResetRectHeight(currentRect);
 		};
 
-		buildBuildingList(
+		drawConstructionRank(
 			Entity.Prototypes.Values
 				.Where(b => b is Building && b.RankRequiredToProduce.RankType == RankTypes.Novice)
 				.Select(b => b as Building)
@@ -613,14 +613,14 @@ public class GUIHandler : MonoBehaviour
 			Rank.Ranks[RankTypes.Novice]);
 
 		// Produce Master rank buildings
-		buildBuildingList(Entity.Prototypes.Values
+		drawConstructionRank(Entity.Prototypes.Values
 			.Where(b => b is Building && b.RankRequiredToProduce.RankType == RankTypes.Master)
 			.Select(b => b as Building)
 			.ToArray(),
 			Rank.Ranks[RankTypes.Master]);
 
 		// Produce Grand Master rank buildings
-		buildBuildingList(Entity.Prototypes.Values
+		drawConstructionRank(Entity.Prototypes.Values
 			.Where(b => b is Building && b.RankRequiredToProduce.RankType == RankTypes.GrandMaster)
 			.Select(b => b as Building)
 			.ToArray(),
@@ -823,29 +823,29 @@ public class GUIHandler : MonoBehaviour
 
 	private static Texture2D GetTextureForEntity(IEntity entity)
 	{
-		EntityIconTypes entityType = EntityIconTypes.Building;
+		EntityIconTypes iconType = EntityIconTypes.Building;
 		EntityIconColors color = EntityIconColors.Green;
 
 		if (entity is Building)
 		{
 			if (entity is MilitaryBuilding)
 			{
-				entityType = EntityIconTypes.MilitaryBuilding;
+				iconType = EntityIconTypes.MilitaryBuilding;
 			}
 			else
 			{
-				entityType = EntityIconTypes.Building;
+				iconType = EntityIconTypes.Building;
 			}
 		}
 		else if (entity is IMilitaryEntity)
 		{
 			if (entity.TargetType == TargetTypes.Air)
 			{
-				entityType = EntityIconTypes.AirUnit;
+				iconType = EntityIconTypes.AirUnit;
 			}
 			else if (entity.TargetType == TargetTypes.Ground)
 			{
-				entityType = EntityIconTypes.GroundUnit;
+				iconType = EntityIconTypes.GroundUnit;
 			}
 		}
 
@@ -862,20 +862,20 @@ public class GUIHandler : MonoBehaviour
 			color = EntityIconColors.Red;
 		}
 
-		return MinimapEntityIcons[new EntityTextureKey(entityType, color)];
+		return MinimapEntityIcons[new EntityTextureKey(iconType, color)];
 	}
 	
 	// used for drawing the location of units on the minimap
 	public static Rect GetMinimapRect(Vector3 worldPosition, float dimensions)
 	{
-		return new Rect((worldPosition.x - 300) * WorldToMinimapWidthRatio - dimensions / 2, 200 - (worldPosition.z - 300) * WorldToMinimapHeightRatio - dimensions / 2, dimensions, dimensions);
+		return new Rect((worldPosition.x - World.Offset) * WorldToMinimapWidthRatio - dimensions / 2, MinimapHeight - (worldPosition.z - World.Offset) * WorldToMinimapHeightRatio - dimensions / 2, dimensions, dimensions);
 	}
 	
 	// used when clicking on the minimap
 	public static Vector3 MinimapToWorldPosition(Vector2 clickPosition)
 	{
-		float x = clickPosition.x * MinimapToWorldWidthRatio + 300;
-		float z = clickPosition.y * MinimapToWorldHeightRatio + 300;
+		float x = clickPosition.x * MinimapToWorldWidthRatio + World.Offset;
+		float z = clickPosition.y * MinimapToWorldHeightRatio + World.Offset;
 		return new Vector3(x, 0, z);
 	}
 

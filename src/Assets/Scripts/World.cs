@@ -171,11 +171,11 @@ public partial class World : uLink.MonoBehaviour
 	{
 		while (InGame)
 		{
-			foreach (var mEntity in Entities.Values.Where(e => e.IsMine && e is IMilitaryEntity))
+			foreach (var militaryEntity in Entities.Values.Where(e => e.IsMine && e is IMilitaryEntity))
 			{
-				(mEntity as IMilitaryEntity).TimeUntilCanAttack--;
+				(militaryEntity as IMilitaryEntity).TimeUntilCanAttack--;
 			}
-			yield return new WaitForSeconds(1);
+			yield return new WaitForSeconds(SecondsPerTick);
 		}
 	}
 
@@ -214,10 +214,10 @@ public partial class World : uLink.MonoBehaviour
 	private static List<AIMilitaryEntity> PickRandomEntityTypes()
 	{
 		var toSpawn = new List<AIMilitaryEntity>();
-		AIMilitaryEntity[] airs = AiTypes.Where(e => e.TargetType == TargetTypes.Air).ToArray();
-		toSpawn.Add(airs[rng.Next(0, airs.Length)]);
-		AIMilitaryEntity[] ground = AiTypes.Where(e => e.TargetType == TargetTypes.Ground).ToArray();
-		toSpawn.Add(ground[rng.Next(0, ground.Length)]);
+		AIMilitaryEntity[] airTypes = AiTypes.Where(e => e.TargetType == TargetTypes.Air).ToArray();
+		toSpawn.Add(airTypes[rng.Next(0, airTypes.Length)]);
+		AIMilitaryEntity[] groundTypes = AiTypes.Where(e => e.TargetType == TargetTypes.Ground).ToArray();
+		toSpawn.Add(groundTypes[rng.Next(0, groundTypes.Length)]);
 		return toSpawn;
 	}
 
@@ -252,16 +252,16 @@ public partial class World : uLink.MonoBehaviour
 
 	public static void SetupAI(IEnumerable<AIMilitaryEntity> moveGroup)
 	{
-		var MoveableMonos = new List<IEntityMonoMoveableOffline>();
+		var moveableMonos = new List<IEntityMonoMoveableOffline>();
 		var lead = moveGroup.First();
 		lead.UpdateRadar();
 		lead.SetTarget();
 		if (lead.Target != null)
 		{
-			MoveableMonos.Add(lead.Mono as IEntityMonoMoveableOffline);
+			moveableMonos.Add(lead.Mono as IEntityMonoMoveableOffline);
 			foreach (var ai in moveGroup.Skip(1))
 			{
-				MoveableMonos.Add(ai.Mono as IEntityMonoMoveableOffline);
+				moveableMonos.Add(ai.Mono as IEntityMonoMoveableOffline);
 				ai.Target = lead.Target;
 				(ai.Mono as EntityMonoMoveableMilitaryOffline).PursuingEnemy = true;
 			}
@@ -271,7 +271,7 @@ public partial class World : uLink.MonoBehaviour
 			Debug.LogError("cant find target for AI");
 			return;
 		}
-		EntityMonoMovableOffline.SetPathsForUnits(MoveableMonos, lead.Target.Position);
+		EntityMonoMovableOffline.SetPathsForUnits(moveableMonos, lead.Target.Position);
 	}
 
 	public static IEnumerator ManageWaveAI()
@@ -280,7 +280,7 @@ public partial class World : uLink.MonoBehaviour
 		{
 			foreach (var entity in Entities.Values.Where(e => e is AIMilitaryEntity).ToArray())
 			{
-				var ai = (entity as AIMilitaryEntity);
+				var ai = entity as AIMilitaryEntity;
 				ai.TimeUntilCanAttack--;
 				if (ai.TimeUntilCanAttack > 0) continue;
 				if(Time.time > ai.NextRadarUpdate) ai.UpdateRadar();
@@ -312,8 +312,8 @@ public partial class World : uLink.MonoBehaviour
 		target.Health -= damageAmount;
 		if(target.Health <= 0)
 		{
-			var exclusionArray = Entities.Values.Where(e => e is IMilitaryEntity).Select(e => e as IMilitaryEntity);
-			foreach (var entities in exclusionArray) if (entities.Target == target) entities.Target = null;
+			var militaryEntities = Entities.Values.Where(e => e is IMilitaryEntity).Select(e => e as IMilitaryEntity);
+			foreach (var militaryEntity in militaryEntities) if (militaryEntity.Target == target) militaryEntity.Target = null;
 		}
 	}
 	public static IEntity SpawnEntity(IEntity newEntityPrototype, Player owner, Vector3 spawnPosition)
@@ -324,8 +324,7 @@ public partial class World : uLink.MonoBehaviour
         newEntity.InitializeMono(spawnPosition);
 		if (newEntity.Mono is IEntityMonoMoveableOffline)
 		{
-			var moveableMono = newEntity.Mono as IEntityMonoMoveableOffline;
-			moveableMono.Initialize();
+			(newEntity.Mono as IEntityMonoMoveableOffline).Initialize();
 			RadarObjects.Add(newEntity.Mono.gameObject.collider);
 		}
 		return newEntity;
@@ -391,10 +390,10 @@ public partial class World : uLink.MonoBehaviour
 			else
 			{
 				var obstaclesForWorld = new List<Collider>();
-				foreach (Transform ob in CurrentTerrain.GetComponentsInChildren<Transform>()
+				foreach (Transform obstacle in CurrentTerrain.GetComponentsInChildren<Transform>()
 					.Where(t => t.gameObject.layer == LayerMask.NameToLayer("NoMovementZones")))
 				{
-					obstaclesForWorld.Add(ob.GetComponent<Collider>());
+					obstaclesForWorld.Add(obstacle.GetComponent<Collider>());
 				}
 				StaticObstacles = obstaclesForWorld;
                 var newGrid = new StaticGrid(150, 150);
@@ -428,9 +427,9 @@ public partial class World : uLink.MonoBehaviour
 			InGameToolbar.TimeUntilRewards = 10;
 			List<UnityEngine.Vector3> spawns = CurrentTerrain.GetComponentsInChildren<Transform>()
 				.Where(t => t.name == "StartingPoint").Select(t => t.position).ToList();
-			UnityEngine.Vector3 spawnXY = spawns[rng.Next(0, spawns.Count)];
-			spawns.Remove(spawnXY);
-			((Building)SpawnEntity(Entity.Prototypes[7], MeInfo, new UnityEngine.Vector3(spawnXY.x, 0f, spawnXY.z))).UnderConstruction = false;
+			UnityEngine.Vector3 spawnPoint = spawns[rng.Next(0, spawns.Count)];
+			spawns.Remove(spawnPoint);
+			((Building)SpawnEntity(Entity.Prototypes[7], MeInfo, new UnityEngine.Vector3(spawnPoint.x, 0f, spawnPoint.z))).UnderConstruction = false;
 			if (Mode == WorldModes.Tutorial)
 			{
 				SRoutine(GUIHandler.TeachPlayerToPlayThisWonderfulAwesomeGameThatIMade());
@@ -885,7 +884,7 @@ public partial class World : uLink.MonoBehaviour
 	[RPC]
 	private void UpdateMoney(int amount)
 	{
-		MySavings.FindCommodity(0).Amount = amount;
+		MySavings.FindCommodity(CommodityTypes.Money).Amount = amount;
 	}
 	
 	[RPC]
@@ -948,14 +947,13 @@ public partial class World : uLink.MonoBehaviour
 	static IEnumerator FireEntityWeapon(int entityID, int targetEntityID)
 	{
 		if (!Entities.ContainsKey(targetEntityID) || Entities[targetEntityID] == null || Entities[targetEntityID].Mono == null) yield break;
-		IMilitaryEntity m = Entities[entityID] as IMilitaryEntity;
-		m.TimeUntilCanAttack = m.CoolDownTime;
+		IMilitaryEntity attacker = Entities[entityID] as IMilitaryEntity;
+		attacker.TimeUntilCanAttack = attacker.CoolDownTime;
 		if (!Entities.ContainsKey(targetEntityID)) yield break;
 		IEntity target = Entities[targetEntityID];
 		yield return new WaitForSeconds(0.4f * UnityEngine.Random.value);
-		if (m.Target == null || m.Target.ID != targetEntityID) m.Target = target;
-		IEntityMonoMilitary mMono = m.Mono as IEntityMonoMilitary;
-		mMono.FireWeapon(target);
+		if (attacker.Target == null || attacker.Target.ID != targetEntityID) attacker.Target = target;
+		(attacker.Mono as IEntityMonoMilitary).FireWeapon(target);
 	}
 
 	static IEnumerator FireEntityWeaponAndDestroy(int entityID, int targetEntityID)
@@ -1010,8 +1008,7 @@ public partial class World : uLink.MonoBehaviour
 			InputHandler.UnitControlGroups.Values.First(g => g.ContainsKey(targetEntityID)).Remove(targetEntityID);
 		}
 		yield return new WaitForSeconds(0.4f * UnityEngine.Random.value); //wait for the proj to travel
-		IEntityMonoMilitary mMono = attacker.Mono as IEntityMonoMilitary;
-		var projectile = mMono.FireWeapon(target);
+		var projectile = (attacker.Mono as IEntityMonoMilitary).FireWeapon(target);
 		projectile.IsDeathBlow = true;
 		projectile.DestroyTarget = () =>
 		{
@@ -1147,8 +1144,7 @@ public partial class World : uLink.MonoBehaviour
 		if (!aborted.IsMine)
 		{
 			DisplayGameEvents.AddGE(new GESaleAborted(aborted));
-			var offersMade = aborted.Offers.Values.Where(o => o.IsMine);
-			foreach (ClientOffer offer in offersMade)
+			foreach (ClientOffer offer in aborted.Offers.Values.Where(o => o.IsMine))
 			{
 				MySavings.AddCommodities(offer.OfferedCommodities);
 			}

@@ -11,25 +11,25 @@ public partial class World
 	{
 		while (InGame && OfflineMode)
 		{
-			foreach (var m in Entities.Values.Where(e => e.IsMine && e is IMilitaryEntity).Select(e => e as IMilitaryEntity).ToArray())
+			foreach (var attacker in Entities.Values.Where(e => e.IsMine && e is IMilitaryEntity).Select(e => e as IMilitaryEntity).ToArray())
 			{
-				if (!m.AttackingEnabled || m.TimeUntilCanAttack > 0) continue;
-				var finalTarget = m.Target;
-				if (finalTarget == null || finalTarget.Mono == null || finalTarget.IsMine || !m.TargetInRange(finalTarget.Position))
+				if (!attacker.AttackingEnabled || attacker.TimeUntilCanAttack > 0) continue;
+				var finalTarget = attacker.Target;
+				if (finalTarget == null || finalTarget.Mono == null || finalTarget.IsMine || !attacker.TargetInRange(finalTarget.Position))
 				{
-					finalTarget = Entities.Values.Where(e => !e.IsMine && e.Mono != null && m.TargetTypesCanAttack.Contains(e.TargetType) && m.TargetInRange(e.Position))
-						.OrderBy(e => Vector3.Distance(e.Position, m.Position)).FirstOrDefault();
+					finalTarget = Entities.Values.Where(e => !e.IsMine && e.Mono != null && attacker.TargetTypesCanAttack.Contains(e.TargetType) && attacker.TargetInRange(e.Position))
+						.OrderBy(e => Vector3.Distance(e.Position, attacker.Position)).FirstOrDefault();
 				}
 				if (finalTarget == null) continue;
-				m.TimeUntilCanAttack = m.CoolDownTime;
-				OfflineDamageEntity(finalTarget, m.Damage);
+				attacker.TimeUntilCanAttack = attacker.CoolDownTime;
+				OfflineDamageEntity(finalTarget, attacker.Damage);
 				if (finalTarget.Health > 0)
 				{
-					SRoutine(FireEntityWeapon(m.ID, finalTarget.ID));
+					SRoutine(FireEntityWeapon(attacker.ID, finalTarget.ID));
 				}
 				else
 				{
-					SRoutine(FireEntityWeaponAndDestroy(m.ID, finalTarget.ID));
+					SRoutine(FireEntityWeaponAndDestroy(attacker.ID, finalTarget.ID));
 				}
 			}
 			yield return new WaitForSeconds(1);
