@@ -120,7 +120,7 @@ public class EntityMonoMovableMilitary : EntityMonoMilitary
                 rate = 1.0f;
             }
 
-            Vector3 startPoisition = this.transform.position;
+            Vector3 startPosition = this.transform.position;
             Quaternion startRotation = this.transform.rotation;
 
 
@@ -128,7 +128,7 @@ public class EntityMonoMovableMilitary : EntityMonoMilitary
             {
                 i += Time.deltaTime * rate;
 
-                this.transform.position = Vector3.Lerp(startPoisition, nextFrame.Position, i);
+                this.transform.position = Vector3.Lerp(startPosition, nextFrame.Position, i);
                 this.transform.rotation = Quaternion.Lerp(startRotation, nextFrame.Rotation, i);
                 this.AlignToTerrain();
                 yield return new WaitForEndOfFrame();

@@ -216,7 +216,7 @@ class InputHandler
                     if (World.Entities.Values.Where(e => e is Building).Select(e => e as Building).All(b => Vector3.Distance(b.Position, topDownHit.point) > b.Radius + SelectedBuildingToConstruct.Radius))
                     {
                         //check if there's a building of mine near it                    
-                        if (World.Entities.Values.Where(e => e is Building && e.IsMine).Select(e => e as Building).Any(b => Vector3.Distance(b.Position, topDownHit.point) < 75))
+                        if (World.Entities.Values.Where(e => e is Building && e.IsMine).Select(e => e as Building).Any(b => Vector3.Distance(b.Position, topDownHit.point) < Building.MaximumBuildingDistance))
                         {
                             //checking if there's a free slot in world.pendingconstruction, if so then the user can click
                             if (!World.AtMaxPendings)

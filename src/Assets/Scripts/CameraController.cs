@@ -34,8 +34,8 @@ class CameraController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		RaycastHit hit;
-		Ray ClosestRay = new Ray(CameraPosition, CameraTransform.forward);
-		if(Physics.Raycast(ClosestRay, out hit, 500, 1 << LayerMask.NameToLayer("TerrainLayer"))) {
+		Ray forwardRay = new Ray(CameraPosition, CameraTransform.forward);
+		if(Physics.Raycast(forwardRay, out hit, 500, 1 << LayerMask.NameToLayer("TerrainLayer"))) {
 			localListener.position = hit.point;
 		}
 		if(Input.GetAxis("Mouse ScrollWheel") < 0) {
@@ -64,8 +64,7 @@ class CameraController : MonoBehaviour {
 				State = CamState.Chillin;
 		}
 		else if (State == CamState.Traveling) {
-			Vector3 NewPosition = Vector3.Lerp(transform.position, TravelTarget, Time.deltaTime * currentCamSpeed);
-			transform.position = NewPosition;
+			transform.position = Vector3.Lerp(transform.position, TravelTarget, Time.deltaTime * currentCamSpeed);
 		}
 		if(!GameChatBox.Typing)
 			{

@@ -38,7 +38,6 @@ public abstract class NaturalResource
         {
             resourceType = value;
             Transform parent = NodeLocations.First().transform.parent;
-            var m = NodeLocations.Select(n => n.transform.position).ToArray();
             Material mat = ResourceMaterials[(ResourceTypes)value];
             foreach (var button in NodeLocations)
             {
@@ -61,7 +60,7 @@ public abstract class NaturalResource
 
 class GoldDeposit : NaturalResource
 {
-    public GoldDeposit(int id, List<NaturalResourceButton> nodeLocations) : base(id, nodeLocations, 0)
+    public GoldDeposit(int id, List<NaturalResourceButton> nodeLocations) : base(id, nodeLocations, (int)ResourceTypes.GoldDeposit)
     { }
     public override string Name
     {

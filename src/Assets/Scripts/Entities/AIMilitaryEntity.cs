@@ -18,22 +18,22 @@ public class AIMilitaryEntity : MilitaryEntity
     {
         if (Radar.Count() > 0)
         {
-            var first = Radar.First();
+            var closest = Radar.First();
 
-            float distance1 = Vector3.Distance(first.Position, Position);
+            float closestDistance = Vector3.Distance(closest.Position, Position);
 
             foreach (IEntity e in Radar)
             {
-                float distance2 = Vector3.Distance(Position, e.Position);
+                float distance = Vector3.Distance(Position, e.Position);
 
-                if (distance2 < distance1)
+                if (distance < closestDistance)
                 {
-                    distance1 = distance2;
-                    first = e;
+                    closestDistance = distance;
+                    closest = e;
                 }
             }
 
-            Target = first;
+            Target = closest;
 
             if (Mono is EntityMonoMoveableMilitaryOffline)
             {

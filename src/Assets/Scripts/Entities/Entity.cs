@@ -187,8 +187,8 @@ public abstract class Entity : IEntity
         }
         else if (entityToInitialize is Building)
         {
-            instance.gameObject.SetActive(true);
-            instance.gameObject.GetComponent<EntityMono>().enabled = true; //Set to true to activate scripts
+            instance.SetActive(true);
+            instance.GetComponent<EntityMono>().enabled = true; //Set to true to activate scripts
         }
     }
 
@@ -197,8 +197,7 @@ public abstract class Entity : IEntity
         entity.Position += Vector3.up * 80f; //Drop the model from way up in the sky
         entity.Mono.collider.enabled = false;
 
-        float waitTime = 1 * UnityEngine.Random.value;
-        yield return new WaitForSeconds(waitTime); //Wait for a short moment, randomized so that never more than 1 second, so that not all of them will drop at the same time
+        yield return new WaitForSeconds(UnityEngine.Random.value); //Wait for a short moment, randomized so that never more than 1 second, so that not all of them will drop at the same time
 
         while (entity.Position.y > entity.Mono.YOffset) //Lower down the entity until it hits the ground
         {

@@ -74,7 +74,7 @@ public class MilitaryEntity : Entity, IMilitaryEntity
         }
 
         GUI.Label(new Rect(rect.xMin + 53, rect.yMin, rect.width, rect.height), ProduceHotkey.ToString());
-        GUI.Label(new Rect(rect.xMin + 53, rect.yMin + 20, rect.width, 40), Commodity.Icons[0]); //Money Icon
+        GUI.Label(new Rect(rect.xMin + 53, rect.yMin + 20, rect.width, 40), Commodity.Icons[CommodityTypes.Money]);
         GUI.Label(new Rect(rect.xMin + 89, rect.yMin + 20, rect.width, 40), "$" + GUIHandler.Commify(ProduceCost.Amount));
     }
 
@@ -87,7 +87,7 @@ public class MilitaryEntity : Entity, IMilitaryEntity
 
         GUI.Label(new Rect(rect.xMin + 14, rect.yMin, 80, rect.height), Name + " (" + ProduceHotkey.ToString() + ")");
 
-        GUI.Label(new Rect(rect.xMin + 103, rect.yMin, rect.width - 143, 20), Commodity.Icons[0]);
+        GUI.Label(new Rect(rect.xMin + 103, rect.yMin, rect.width - 143, 20), Commodity.Icons[CommodityTypes.Money]);
         GUI.Label(new Rect(rect.xMin + 133, rect.yMin, rect.width - 163, 20), GUIHandler.Commify((ProduceCost.Amount)));
 
         GUI.Label(new Rect(rect.xMin + 103, rect.yMin + 28, rect.width, 20), "Range : " + Range);

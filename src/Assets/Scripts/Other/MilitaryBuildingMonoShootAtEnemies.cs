@@ -27,9 +27,9 @@ class BuildingMonoLookAtTarget : EntityMonoMilitary {
 		if((Entity as IMilitaryEntity).Target == null || (Entity as IMilitaryEntity).Target.Mono == null) 
 			return;
 		
-		Vector3 target = (Entity as IMilitaryEntity).Target.Position - Turret.transform.position;
-		target.y = 0;
-		Quaternion targetRotation = Quaternion.LookRotation(target);
+		Vector3 toTarget = (Entity as IMilitaryEntity).Target.Position - Turret.transform.position;
+		toTarget.y = 0;
+		Quaternion targetRotation = Quaternion.LookRotation(toTarget);
 		Turret.transform.rotation = Quaternion.Lerp(Turret.transform.rotation, targetRotation, 1f);
 	}
 }

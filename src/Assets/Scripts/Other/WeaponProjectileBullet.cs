@@ -14,10 +14,10 @@ class WeaponProjectileBullet : WeaponProjectile {
 	
 	private IEnumerator cleanup() {
 		enabled = false;
-		GameObject trailRenderer = GetComponentInChildren<TrailRenderer>().gameObject;
-		trailRenderer.transform.parent = null;
+		GameObject trail = GetComponentInChildren<TrailRenderer>().gameObject;
+		trail.transform.parent = null;
 		yield return new WaitForSeconds(1);
-		Destroy(trailRenderer.gameObject);
+		Destroy(trail);
 		Destroy(gameObject);
 	}
 }

@@ -46,24 +46,24 @@ public class EntityMonoMovableOffline : EntityMono, IEntityMonoMoveableOffline
             {
                 if (alreadyCalculatedPath.Count > 0 && !Physics.Linecast(entityMono.Vehicle.Position, alreadyCalculatedPath.First.Value, 1 << LayerMask.NameToLayer("Default")))
                 {
-                    LinkedList<Vector3> vects = new LinkedList<Vector3>();
-                    foreach (Vector3 vect in alreadyCalculatedPath) { vects.AddLast(new Vector3(vect.x, vect.y, vect.z)); }
-                    while (vects.Count > 1 && !Physics.Linecast(entityMono.Vehicle.Position, vects.First.Next.Value, 1 << LayerMask.NameToLayer("Default"))) { vects.RemoveFirst(); }
-                    path = vects; break;
+                    LinkedList<Vector3> trimmedPath = new LinkedList<Vector3>();
+                    foreach (Vector3 point in alreadyCalculatedPath) { trimmedPath.AddLast(new Vector3(point.x, point.y, point.z)); }
+                    while (trimmedPath.Count > 1 && !Physics.Linecast(entityMono.Vehicle.Position, trimmedPath.First.Next.Value, 1 << LayerMask.NameToLayer("Default"))) { trimmedPath.RemoveFirst(); }
+                    path = trimmedPath; break;
                 }
             }
             if (path != null) { entityMono.MoveAlongPath(path); continue; }
-            LinkedList<Vector3> ll = EntityMonoMovableOffline.GetPathway(entityMono.Vehicle.Position, destination);
-            if (ll == null || ll.Count <= 0) { continue; }
-            alreadyCalculatedPaths.Add(ll);
-            entityMono.MoveAlongPath(ll);
+            LinkedList<Vector3> newPath = EntityMonoMovableOffline.GetPathway(entityMono.Vehicle.Position, destination);
+            if (newPath == null || newPath.Count <= 0) { continue; }
+            alreadyCalculatedPaths.Add(newPath);
+            entityMono.MoveAlongPath(newPath);
         }
     }
     public static GridPos GetNearbyValidGridPos(GridPos pos)
     {
-        Node poorBloke = World.CurrentPathfindingGrid.GetNodeAt(pos);
+        Node centerNode = World.CurrentPathfindingGrid.GetNodeAt(pos);
         for (int layer = 0; layer < 10; layer++)
-            foreach (Node nearbyNode in World.CurrentPathfindingGrid.GetNearbyNodes(poorBloke, layer))
+            foreach (Node nearbyNode in World.CurrentPathfindingGrid.GetNearbyNodes(centerNode, layer))
                 if (nearbyNode.walkable)
                     return new GridPos(nearbyNode.x, nearbyNode.y);
 
@@ -86,11 +86,11 @@ public class EntityMonoMovableOffline : EntityMono, IEntityMonoMoveableOffline
         if (startPos == null || !World.CurrentPathfindingGrid.IsWalkableAt(startPos)) { print("NO VALID START"); return null; }
         if (endPos == null || !World.CurrentPathfindingGrid.IsWalkableAt(endPos)) { print("SHIT BOSS"); return null; }
 
-        LinkedList<Vector3> ll = JumpPointFinder.FindPath(new JumpPointParam(World.CurrentPathfindingGrid, startPos, endPos, true, HeuristicMode.MANHATTAN));
+        LinkedList<Vector3> path = JumpPointFinder.FindPath(new JumpPointParam(World.CurrentPathfindingGrid, startPos, endPos, true, HeuristicMode.MANHATTAN));
         World.CurrentPathfindingGrid.Reset();
-        if (ll.Count > 1)
-            ll.RemoveFirst();
-        return ll;
+        if (path.Count > 1)
+            path.RemoveFirst();
+        return path;
     }
     protected void StartVehicle()
     {

@@ -53,9 +53,9 @@ public class ExplosionBase : MonoBehaviour
             if (enabled())
             {
                 spawnAmount--;
-                GameObject chu = (Instantiate(chunk.gameObject, parent.transform.position, Quaternion.identity) as GameObject);
+                GameObject chunkInstance = (Instantiate(chunk.gameObject, parent.transform.position, Quaternion.identity) as GameObject);
                 if (chunk.InheritParentVelocity && parent.rigidbody != null)
-                    chu.rigidbody.AddForce(parent.rigidbody.velocity, ForceMode.VelocityChange);
+                    chunkInstance.rigidbody.AddForce(parent.rigidbody.velocity, ForceMode.VelocityChange);
             }
             else
                 yield return null;

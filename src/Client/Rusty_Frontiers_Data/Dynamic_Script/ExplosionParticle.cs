@@ -90,7 +90,7 @@ public class ExplosionParticle : MonoBehaviour
         if (OffSet > 360)
             OffSet = OffSet - 360;
         if (FadeColor)
-            renderer.material.color = new Color(renderer.material.color.r, renderer.material.color.g, renderer.material.color.b, Mathf.Min(MaxAlpha, (float)(this.LifeRemaining / LifeTime)));
+            renderer.material.color = new Color(renderer.material.color.r, renderer.material.color.g, renderer.material.color.b, Mathf.Min(MaxAlpha, this.LifeRemaining / LifeTime));
         transform.LookAt(transform.position + Camera.main.transform.rotation * Vector3.back, Camera.main.transform.rotation * Vector3.up);
         transform.RotateAround(transform.position, RotateForwards ? transform.forward : -transform.forward, OffSet);
     }

@@ -123,7 +123,7 @@ public abstract class Building : ISpawnIndicators, IEntity {
 	public virtual void SpawnIndicators() {
 		ConstructionDistanceIndicator = UnityEngine.Object.Instantiate(InputHandler.DistanceIndicator, Mono.transform.position, Quaternion.identity) as GameObject;
 		ConstructionDistanceIndicator.renderer.material.color = new Color(0,200,0,.1f);
-		ConstructionDistanceIndicator.transform.localScale = new Vector3(75,1,75);
+		ConstructionDistanceIndicator.transform.localScale = new Vector3(MaximumBuildingDistance, 1, MaximumBuildingDistance);
 		ConstructionDistanceIndicator.transform.parent = Mono.transform;
 		ConstructionDistanceIndicator.transform.position += Vector3.up / 2;
 		if(GUIHandler.LWDisplay != LeftWindowDisplay.ViewingConstructBuilding)
@@ -135,14 +135,14 @@ public abstract class Building : ISpawnIndicators, IEntity {
 			InputHandler.SelectedBuildingToConstruct = this;
 		
 		GUI.Label(new Rect(rect.xMin + 100, rect.yMin + 18, rect.width, rect.height), ProduceHotkey.ToString());
-		GUI.Label(new Rect(rect.xMin + 55, rect.yMin, rect.width, 40), Commodity.Icons[0]);
+		GUI.Label(new Rect(rect.xMin + 55, rect.yMin, rect.width, 40), Commodity.Icons[CommodityTypes.Money]);
 		GUI.Label(new Rect(rect.xMin + 92, rect.yMin, rect.width, 40), "$" + GUIHandler.Commify(ProduceCost.Amount));
 	}
 	
 	public virtual void DrawConstructionSelection(Rect rect) {
 		GUI.Box(rect, Entity.Textures[EntityType]);
 		GUI.Label(new Rect(rect.xMin + 14, rect.yMin, rect.width, 24), Name);
-		GUI.Label(new Rect(rect.xMin + 133, rect.yMin, rect.width -143, 20), Commodity.Icons[0]);
+		GUI.Label(new Rect(rect.xMin + 133, rect.yMin, rect.width -143, 20), Commodity.Icons[CommodityTypes.Money]);
 		GUI.Label(new Rect(rect.xMin + 163, rect.yMin, rect.width -163, 20), GUIHandler.Commify(ProduceCost.Amount));
 		
 	}
